@@ -134,6 +134,6 @@ public class ExplorationScript : MissionScript {
 		if (m_GUIScript) {
 			m_GUIScript.SetPersistantExplorationData(m_Medal, name, true);
 		}
-		m_BriefingState = DescriptionState.Finished;
+		m_BriefingState = 2;
     }
 }

@@ -609,7 +609,7 @@ public class GUIPageHarasScreen : PageInterface
 					{
 						if( myMission.MissionType == MissionType.CSO )
 						{
-							if( myMission.Setting == MissionSetting.EU )
+							if( myMission.Setting == MissionSetting.EUR )
 							{
 								newCSOEUR = true;
 							}else
@@ -619,7 +619,7 @@ public class GUIPageHarasScreen : PageInterface
 						}
 						else if( myMission.MissionType == MissionType.Cross )
 						{
-							if( myMission.Setting == MissionSetting.EU )
+							if( myMission.Setting == MissionSetting.EUR )
 							{
 								newCrossEUR = true;
 							}else
@@ -629,7 +629,7 @@ public class GUIPageHarasScreen : PageInterface
 						}
 						else
 						{
-							if( myMission.Setting == MissionSetting.EU )
+							if( myMission.Setting == MissionSetting.EUR )
 							{
 								newStrollEUR = true;
 							}else

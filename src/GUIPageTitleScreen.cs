@@ -38,7 +38,7 @@ public class GUIPageTitleScreen : PageInterface
 		
 		if(DemoEnd)
 		{
-			if(!m_Opening && !DemoEndPopup && popupResult == popupAnswer.Waiting)
+			if(!m_Opening && !DemoEndPopup && popupResult == popupAnswer.Undefined)
 			{
 				DemoEndPopup = true ;
 				SendMessage("SetPopupText", LocalizationManager.instance.GetString("DEMO_END"));

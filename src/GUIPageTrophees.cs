@@ -106,7 +106,7 @@ public class GUIPageTrophees:PageInterface
 				{
 					result.tooltip = LocalizationManager.instance.GetString( "TROPHEES_CROSS_TOOLTIP" );
 				}
-				else if (mission.MissionType == MissionType.Free)
+				else if (mission.MissionType == MissionType.Collect)
 				{
 					result.tooltip = LocalizationManager.instance.GetString( "TROPHEES_COLLECTE_TOOLTIP" );
 				}

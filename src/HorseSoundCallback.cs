@@ -16,7 +16,7 @@ public class HorseSoundCallback : MonoBehaviour
 
 	void Start()
 	{
-		m_MoveClass = (MoveToPosScript) m_MoveClass = (MoveToPosScript)transform.parent.gameObject.GetComponent("MoveToPosScript");
+		m_MoveClass = (MoveToPosScript)transform.parent.gameObject.GetComponent("MoveToPosScript");
 		m_horseRoot = transform.parent.gameObject;
 		m_horseSoundManager = (HorseSoundManager) transform.parent.gameObject.GetComponent("HorseSoundManager");
 		m_anim = (Animation) GetComponent(typeof(Animation));

@@ -170,7 +170,7 @@ public class MissionScript : MonoBehaviour
 		return null;
 	}
 	
-	public	void	UpdateMissionStatus(float missionTime, int missionScore, int missionScoreMax)
+	public	void	UpdateMissionStatus(float missionTime, int missionScore, int missionScoreMax=-1)
 	{
 		if(GetCurrentMission() != null)
 		{

@@ -170,11 +170,11 @@ public class PageInterface : MonoBehaviour
 		return scaleFactor;
 	}
 	//Draw
-	protected void DrawLabel(Rect position, string text, float timerOffset, bool reverse)
+	protected void DrawLabel(Rect position, string text, float timerOffset=0f, bool reverse=false)
 	{
 		DrawLabel(position,  text,  timerOffset,  reverse, false);
 	}
-	protected void DrawColoredLabel(Rect position, string text, float timerOffset, bool reverse)
+	protected void DrawColoredLabel(Rect position, string text, float timerOffset, bool reverse=false)
 	{ 
 		DrawLabel(position,  text,  timerOffset,  reverse, true);
 	}
@@ -204,7 +204,7 @@ public class PageInterface : MonoBehaviour
 		else
 			GUI.Label(rect,text);
 	}	
-	protected bool DrawButton(Rect position, string text, float timerOffset, bool reverse)
+	protected bool DrawButton(Rect position, string text, float timerOffset=0f, bool reverse=false)
 	{
 		return DrawButton(position, new GUIContent(text), timerOffset,  reverse);
 	}
@@ -325,11 +325,11 @@ public class PageInterface : MonoBehaviour
 		
 		return ((GUI.Toggle(rect,value,content,localStyle)) && !m_Opening && !m_Closing);
 	}	
-	protected bool DrawRightButton(Rect position, string text, float timerOffset, bool reverse)
+	protected bool DrawRightButton(Rect position, string text, float timerOffset=0f, bool reverse=false)
 	{
 		return DrawRightButton(position, new GUIContent(text), timerOffset,  reverse);
 	}
-	protected bool DrawRightButton(Rect position, GUIContent content, float timerOffset, bool reverse)
+	protected bool DrawRightButton(Rect position, GUIContent content, float timerOffset, bool reverse=false)
 	{
 		bool bFinished=false;
 		float scaleFactor=GetScaleFactor(timerOffset, out bFinished, reverse);
@@ -371,11 +371,11 @@ public class PageInterface : MonoBehaviour
 	{
 		return DrawRoundButton(position, content, timerOffset, "RoundButton");
 	}
-	protected bool DrawLeftArrow(Rect position, float timerOffset)
+	protected bool DrawLeftArrow(Rect position, float timerOffset=0f)
 	{
 		return DrawRoundButton(position, new GUIContent(), timerOffset, "LeftArrow");
 	}
-	protected bool DrawRightArrow(Rect position, float timerOffset)
+	protected bool DrawRightArrow(Rect position, float timerOffset=0f)
 	{
 		return DrawRoundButton(position, new GUIContent(), timerOffset, "RightArrow");
 	}
@@ -507,11 +507,11 @@ public class PageInterface : MonoBehaviour
 		
 		DrawNewIconTL(refPosition,timerOffset);
 	}
-	protected void DrawTexture(Rect position, Texture texture, float timerOffset, bool reverse)
+	protected void DrawTexture(Rect position, Texture texture, float timerOffset, bool reverse=false)
 	{
 		 DrawTexture(position, texture, null, timerOffset, reverse);
 	}
-	protected void DrawTexture(Rect position, Texture texture, string tooltip, float timerOffset, bool reverse)
+	protected void DrawTexture(Rect position, Texture texture, string tooltip, float timerOffset, bool reverse=false)
 	{
 		bool bFinished=false;
 		float scaleFactor=GetScaleFactor(timerOffset, out bFinished, reverse);
@@ -537,7 +537,7 @@ public class PageInterface : MonoBehaviour
 			GUI.DrawTexture(rect,texture);
 	}
 	
-	protected void DrawTextureBelow(Rect position, Texture texture, float timerOffset)
+	protected void DrawTextureBelow(Rect position, Texture texture, float timerOffset=0f)
 	{
 		bool bFinished=false;
 		float scaleFactor=GetScaleFactor(timerOffset, out bFinished, false);

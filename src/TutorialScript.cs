@@ -176,7 +176,7 @@ public class TutorialScript : MonoBehaviour
 	}
 	
 	// Called to broadcast the message to all tutorials
-	static	public	void	Broadcast(TypeMessage type, GameObject reference)
+	static	public	void	Broadcast(TypeMessage type, GameObject reference=null)
 	{
 		Object[] tutorials = FindObjectsOfType(typeof(TutorialScript));
 		foreach(TutorialScript tutorial in tutorials)

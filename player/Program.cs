@@ -1,0 +1,20 @@
+// The console player: starts the game at Scene_SplashScreen (or at the scene named as argument) and carries out
+// one command a line from standard input (see Player.cs), printing what the game shows and plays.
+// Saved profiles (PlayerPrefs) live in the folder named by the environment variable PLAYER_PREFS_DIR,
+// by default the folder "saves" in the current directory. PLAYER_VERBOSE=1 also prints animation starts and warnings.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        PlayerPrefs.folder = Environment.GetEnvironmentVariable("PLAYER_PREFS_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), "saves");
+        Player player = new Player { verbose = Environment.GetEnvironmentVariable("PLAYER_VERBOSE") == "1" };
+        Console.Write(player.Start(args.Length > 0 ? args[0] : "Scene_SplashScreen"));
+        string line;
+        while (!player.quit && (line = Console.ReadLine()) != null) Console.Write(player.Run(line));
+        return 0;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MyRolloff : MonoBehaviour
+{
+	public void SetAmbiantMaxVolume(float volume)
+	{
+		audio.volume = volume;
+	}
+}

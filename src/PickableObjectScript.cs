@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PickableObjectScript : MonoBehaviour
+{
+	public void DestroyAll()
+	{
+		Destroy(gameObject);
+	}
+}
