@@ -3,7 +3,8 @@
 //
 // Commands: click TEXT, type TEXT, key NAME, mouse X Y, down X Y, move X Y, up, wait SECONDS, show, quit.
 // Frames: `wait S` runs S seconds of frames (30 a second); `show` runs none; every other command runs frames until
-// the screen has not changed for half a second (input queued by the command used up first), at most 3 s of game time.
+// the screen, and where its buttons, toggles and text fields are, has not changed for half a second (input queued by
+// the command used up first), at most 3 s of game time.
 // `click TEXT` first waits (at most 5 s) for a button or toggle whose shown text, tooltip or image name contains TEXT
 // (case-insensitive; an exact text match first, then text, then tooltip or image) to be drawn in the window that
 // would get the click, with the same rect two frames running (pages scale their buttons in while they open), then
@@ -13,6 +14,7 @@
 // ({text}) drawn in the last Repaint and each button or toggle as [text] (its tooltip or image name where it has
 // no text), in drawing order, then an empty line. Empty labels and boxes, and controls drawn fully transparent,
 // are left out. With verbose, animation starts ("anim: ...") and warnings are printed too.
+// `show` also prints, after the screen, the lines of the scene's onShow hook (set by its builder; null: none).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,6 +29,7 @@ public class Player
 
     public bool quit;
     public bool verbose;
+    public static Func<string> onShow;
     readonly StringBuilder printed = new StringBuilder();
     string shownScene;
 
@@ -86,8 +89,14 @@ public class Player
             case "up": Engine.MouseUp(); Settle(); break;
             default: Print("unknown command: " + line); break;
         }
-        if (!quit) printed.Append(Screen()).Append('\n');
+        if (!quit) printed.Append(Screen()).Append(verb == "show" ? Extra() : "").Append('\n');
         return Take();
+    }
+
+    static string Extra()
+    {
+        string lines = onShow != null ? onShow() : null;
+        return string.IsNullOrEmpty(lines) ? "" : lines + "\n";
     }
 
     static float[] Numbers(string s)
@@ -121,11 +130,20 @@ public class Player
         for (int i = 0; i < MaxSettleFrames && !quit; i++)
         {
             Step();
-            string now = Screen();
+            string now = Screen() + Controls();
             same = now == last && !Engine.inputPending && !Application.isLoadingLevel ? same + 1 : 0;
             last = now;
             if (same >= SettleFrames) return;
         }
+    }
+
+    // Pages scale their controls in as they open, blank until full size.
+    static string Controls()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (GUIRecord r in Engine.lastRepaint)
+            if (r.kind == "Button" || r.kind == "Toggle" || r.kind == "TextField") sb.Append(r.rect).Append('\n');
+        return sb.ToString();
     }
 
     // ---- click ----

@@ -35,6 +35,8 @@ public class CheckPointScript : MonoBehaviour
     }
 
     private void Start () {
+        m_MainCamera = Camera.main;
+        m_Camera = (Camera[])GetComponentsInChildren(typeof(Camera));
         horseroot = GameObject.Find("HorseRoot");
         m_horseSoundManager = (HorseSoundManager)horseroot.GetComponent("HorseSoundManager");
             if (m_horseSoundManager == null)

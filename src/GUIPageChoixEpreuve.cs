@@ -12,12 +12,8 @@ public class GUIPageChoixEpreuve : PageInterface
 	public Rect medalRect;
 	public Rect difficultyRect;
 	public int missionYOffset;
-	public int missionsPerPage = 6;
 	public float missionTiming = 0.0f;
 	public float missionTimingOffset = 0.0f;
-
-	public Rect[] arrowsRect;
-	public float arrowsTiming = 0.0f;
 
 	public Texture[] medalImages;
 	public Texture[] difficultyImages;
@@ -34,8 +30,6 @@ public class GUIPageChoixEpreuve : PageInterface
 	private List<Mission> missions = new List<Mission>();
 	private List<int> medals = new List<int>();
 	private List<int> difficulties = new List<int>();
-	private int missionsOffset;
-	private int currentChapter;
 
 	public override PageResult PageUpdateIdle()
 	{
@@ -53,21 +47,10 @@ public class GUIPageChoixEpreuve : PageInterface
 			return PageResult.OpenNew;
 		}
 
-		if (missionsOffset != 0 && DrawLeftArrow(arrowsRect[0], arrowsTiming))
-		{
-			missionsOffset -= missionsPerPage;
-		}
-
-		if (missionsOffset + missionsPerPage < missions.Count && DrawRightArrow(arrowsRect[1], arrowsTiming))
-		{
-			missionsOffset += missionsPerPage;
-		}
-
 		float timing = missionTiming;
-		for (int i = 0; i < missionsPerPage && missionsOffset + i < missions.Count; i++)
+		for (int i = 0; i < missions.Count; i++)
 		{
-			int index = missionsOffset + i;
-			Mission mission = missions[index];
+			Mission mission = missions[i];
 
 			Rect buttonPos = new Rect(missionRect);
 			buttonPos.y += i * missionYOffset;
@@ -82,8 +65,8 @@ public class GUIPageChoixEpreuve : PageInterface
 				return PageResult.Idle;
 			}
 
-			DrawTexture(medalPos, medalImages[medals[index]], timing, false);
-			DrawTexture(difficultyPos, difficultyImages[difficulties[index]], LocalizationManager.instance.GetString(difficultyTooltips[difficulties[index]]), timing, false);
+			DrawTexture(medalPos, medalImages[medals[i]], timing, false);
+			DrawTexture(difficultyPos, difficultyImages[difficulties[i]], LocalizationManager.instance.GetString(difficultyTooltips[difficulties[i]]), timing, false);
 
 			timing += missionTimingOffset;
 		}
@@ -110,7 +93,7 @@ public class GUIPageChoixEpreuve : PageInterface
 		List<Mission> persistantMissions = new List<Mission>();
 		foreach (Mission other in MissionsManager.instance.Missions)
 		{
-			if (other.HiddenObjective && other.Chapter <= currentChapter && other.SceneName == mission.SceneName)
+			if (other.HiddenObjective && other.SceneName == mission.SceneName)
 			{
 				persistantMissions.Add(other);
 			}
@@ -136,13 +119,12 @@ public class GUIPageChoixEpreuve : PageInterface
 		SendMessage("StartUVAnim");
 
 		Profile profile = ProfilesManager.instance.GetCurrentProfile();
-		currentChapter = profile.GetCurrentChapter();
+		int currentChapter = profile.GetCurrentChapter();
 		int carac = profile.GetFullCarac(difficultyCarac);
 
 		missions.Clear();
 		medals.Clear();
 		difficulties.Clear();
-		missionsOffset = 0;
 
 		foreach (Mission mission in MissionsManager.instance.Missions)
 		{

@@ -60,18 +60,6 @@ JumpableObjectScript
 	string
 	m_BadJumpAnimation = "C_Jump_Avg_Bad";
 	
-	public
-	Texture
-	m_IndicatorFarTexture;
-	
-	public
-	Texture
-	m_IndicatorNearTexture;
-	
-	public
-	Texture
-	m_IndicatorGoTexture;
-	
 	enum
 	JumpPhase
 	{
@@ -489,25 +477,6 @@ JumpableObjectScript
 			TutorialScript.Broadcast( TutorialScript.TypeMessage.CSOIndicatorNearState, null );
 		} else if( state == IndicatorState.Go ) {
 			TutorialScript.Broadcast( TutorialScript.TypeMessage.CSOIndicatorGoState, null );
-		}
-	}
-	
-	void
-	OnGUI()
-	{
-		Texture
-		tex = null;
-		
-		if( m_Indicator == IndicatorState.Far ) {
-			tex = m_IndicatorFarTexture;
-		} else if( m_Indicator == IndicatorState.Near ) {
-			tex = m_IndicatorNearTexture;
-		} else if( m_Indicator == IndicatorState.Go ) {
-			tex = m_IndicatorGoTexture;
-		}
-		
-		if( tex ) {
-			GUI.DrawTexture( new Rect( ( Screen.width - tex.width ) * 0.5f, Screen.height * 0.7f - tex.height * 0.5f, tex.width, tex.height ), tex );
 		}
 	}
 }

@@ -1400,7 +1400,7 @@ MoveToPosScript
 				
 				JumpableObjectScript joc = (JumpableObjectScript)( m_Controller[0] ).GetComponent( "JumpableObjectScript" );
 				if( joc.NbSuccess() == 3 && !joc.ClickedOutsideWindow() ) {
-					TutorialScript.Broadcast( TutorialScript.TypeMessage.CSOJumpOkay, null );
+					TutorialScript.Broadcast( TutorialScript.TypeMessage.CSOJumpGreat, null );
 				} else if( joc.NbSuccess() == 0 ||
 				                            ( joc.NbSuccess() == 1 && !joc.ClickedOutsideWindow() ) ) {
 					TutorialScript.Broadcast( TutorialScript.TypeMessage.CSOJumpMissed, null );

@@ -125,6 +125,49 @@ public class Nurtering : MonoBehaviour
     Vector3 outtroStartPos;
     bool outroNeedTouchAlpha;
 
+    void Start ()
+    {
+        mode = GUIPageChoixNurter.mode;
+        horseAnim = (Animation)horse.GetComponentInChildren (typeof(Animation));
+        nurtAudio = GameObject.Find ("nurtAudio");
+        layerHorse = horse.layer;
+        layerFoam = foamObject.layer;
+
+        touchables = new List<GameObject> ();
+        touchablesColors = new List<Color[]> ();
+        touchablesWeights = new List<float[]> ();
+        foreach (SkinnedMeshRenderer smr in horse.GetComponentsInChildren (typeof(SkinnedMeshRenderer)))
+        {
+            float[] weights;
+            touchables.Add (smr.gameObject);
+            touchablesColors.Add (SetVertexColorAlpha (smr.gameObject, new Color (0.45f, 0.35f, 0.2f, initialAlpha), ref dustTotal, out weights));
+            touchablesWeights.Add (weights);
+        }
+
+        rayOffsets = new List<Vector2> { Vector2.zero };
+        for (int i = 0; i < 8; i++)
+        {
+            rayOffsets.Add (rayRadius * new Vector2 (Mathf.Cos (i * Mathf.PI / 4f), Mathf.Sin (i * Mathf.PI / 4f)));
+        }
+
+        emitterMinEmission = emitter.minEmission;
+        emitterMaxEmission = emitter.maxEmission;
+        emitterFoamMinEmission = emitterFoam.minEmission;
+        emitterFoamMaxEmission = emitterFoam.maxEmission;
+
+        numFoamsMax = 20;
+        foamTargetColor = ((Renderer)foamObject.GetComponentInChildren (typeof(Renderer))).material.GetColor ("_TintColor");
+        foams = new List<GameObject> ();
+        newFoams = new List<GameObject> ();
+        oldFoams = new List<GameObject> ();
+
+        finalCamFOV = Camera.main.fieldOfView;
+        finalCamPos = Camera.main.transform.localPosition;
+        finalCamRot = Camera.main.transform.localRotation;
+        fadeIntroTimer = -introTiming - introFadeTiming;
+        intro = true;
+    }
+
     void Update ()
     {
         fadeIntroTimer += Time.deltaTime;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource and AudioClip (nothing is heard; each clip started is reported as "sound: NAME").
+// Stand-in for the Unity engine: AudioSource and AudioClip (nothing is heard; each clip started is reported as "sound: NAME"; playOnAwake plays before the first Update).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute;
+        public bool loop, mute, playOnAwake = true;
         float remaining;
         bool playing;
 
@@ -30,6 +30,8 @@ namespace UnityEngine
         {
             if (clip != null) Engine.output.WriteLine("sound: " + clip.name);
         }
+
+        internal override void EngineStart() { if (playOnAwake) Play(); }
 
         internal override void EngineAdvance(float dt)
         {

@@ -6,7 +6,8 @@
 //                          component of active objects, in creation order.
 //   Engine.LoadLevel(name) destroys the old scene's objects and builds the named one, now.
 //                          (Application.LoadLevel only asks for it; the switch happens at the end of the frame.)
-//   Engine.Frame()         one frame: Time += 1/30 s; this frame's queued input; Start; Update; animations and
+//   Engine.Frame()         one frame: Time += 1/30 s; this frame's queued input; Start; physics (Physics.Step:
+//                          trigger and collision messages); Update; animations and
 //                          sounds advance (animation events); LateUpdate; OnGUI once per GUI event (Layout, each
 //                          input event, Repaint); deferred Destroy; the pending level switch.
 //   Input queue            Engine.Click(x, y) (button down this frame, up the next), MouseDown(x, y),
@@ -82,6 +83,7 @@ namespace UnityEngine
             objects.Clear();
             toDestroy.Clear();
             GUI.Reset();
+            Physics.Reset();
             loadedLevel = name;
             building = true;
             try { builder(); }
@@ -108,6 +110,7 @@ namespace UnityEngine
                 c.EngineStart();
                 Call(c, "Start");
             }
+            Physics.Step(Time.deltaTime);
             all = components.ToArray();
             foreach (Component c in all) if (Runs(c)) Call(c, "Update");
             foreach (Component c in components.ToArray())
@@ -170,12 +173,15 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
+        // An array of the type asked for, as Unity's (so that a cast to it works).
         internal static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
             if (type == typeof(GameObject)) { foreach (GameObject go in objects) if (go.active) found.Add(go); }
             else foreach (Component c in components) if (!c.destroyed && c.gameObject.active && type.IsInstanceOfType(c)) found.Add(c);
-            return found.ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         // ---- instantiate: the hierarchy is cloned, components by MemberwiseClone, and their fields that
@@ -300,6 +306,12 @@ namespace UnityEngine
                 foreach (Transform child in go.transform)
                     if (child.gameObject.active && SendTo(child.gameObject, name, value, true)) received = true;
             return received;
+        }
+
+        // A message that may have no receiver (physics).
+        internal static void Notify(GameObject go, string name, object value)
+        {
+            if (!go.destroyed && go.active) SendTo(go, name, value, false);
         }
 
         internal static void CallOnAll(string name)

@@ -75,11 +75,14 @@ namespace UnityEngine
             }
             return null;
         }
+        // An array of the type asked for, as Unity's (so that a cast to it works).
         public Component[] GetComponentsInChildren(Type type)
         {
             List<Component> found = new List<Component>();
             CollectInChildren(type, found);
-            return found.ToArray();
+            Component[] typed = (Component[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
         void CollectInChildren(Type type, List<Component> found)
         {

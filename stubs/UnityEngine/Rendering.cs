@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: textures, materials, meshes, renderers, cameras, particles and terrain as plain state (nothing is drawn).
+// Stand-in for the Unity engine: textures, materials, meshes, renderers, cameras, particles, render settings and terrain as plain state (nothing is drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,7 +21,11 @@ namespace UnityEngine
             for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
         }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
         internal void SetPixelsInternal(Color[] colors) { pixels = colors; }
+        public Color GetPixel(int x, int y) { return Pixel(x, y); }
+        public void SetPixel(int x, int y, Color color) { pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)] = color; }
+        public void Apply() { }
 
         Color Pixel(int x, int y)
         {
@@ -87,7 +91,10 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
         public int[] triangles = new int[0];
-        public Color[] colors = new Color[0];
+        Color[] m_Colors = new Color[0];
+        // A copy each way, as in Unity.
+        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
+        public Vector2[] uv = new Vector2[0];
     }
 
     public class Renderer : Component
@@ -145,6 +152,14 @@ namespace UnityEngine
             Vector3 dir = transform.rotation * local;
             return new Ray(transform.position + dir * nearClipPlane, dir);
         }
+
+        // Its inverse: pixels, y from the bottom; z the depth in front of the camera.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            return new Vector3((local.x / (local.z * h * aspect) + 1f) * 0.5f * Screen.width, (local.y / (local.z * h) + 1f) * 0.5f * Screen.height, local.z);
+        }
     }
 
     public static class RenderSettings
@@ -168,9 +183,41 @@ namespace UnityEngine
         public int heightmapMaximumLOD;
     }
 
-    // Splat (alpha) maps kept as [y, x, layer]; the textures pack four layers each in r, g, b, a.
+    // Heights kept as [y, x] from 0 to 1 of size.y; splat (alpha) maps as [y, x, layer]; the textures pack four layers each in r, g, b, a.
     public class TerrainData : Object
     {
+        float[,] heights = new float[33, 33];
+        public Vector3 size = new Vector3(2000, 600, 2000);
+
+        public int heightmapResolution
+        {
+            get { return heights.GetLength(0); }
+            set { heights = new float[value, value]; }
+        }
+
+        public float[,] GetHeights(int x, int y, int width, int height)
+        {
+            float[,] part = new float[height, width];
+            for (int j = 0; j < height; j++) for (int i = 0; i < width; i++) part[j, i] = heights[y + j, x + i];
+            return part;
+        }
+
+        public void SetHeights(int x, int y, float[,] values)
+        {
+            for (int j = 0; j < values.GetLength(0); j++) for (int i = 0; i < values.GetLength(1); i++) heights[y + j, x + i] = values[j, i];
+        }
+
+        // The height above the terrain's position at (x, z) over its size, each from 0 to 1 (bilinear).
+        public float GetInterpolatedHeight(float x, float y)
+        {
+            int n = heightmapResolution - 1;
+            float fx = Mathf.Clamp01(x) * n, fy = Mathf.Clamp01(y) * n;
+            int x0 = Mathf.Min((int)fx, n - 1), y0 = Mathf.Min((int)fy, n - 1);
+            float tx = fx - x0, ty = fy - y0;
+            float h = (heights[y0, x0] * (1 - tx) + heights[y0, x0 + 1] * tx) * (1 - ty) + (heights[y0 + 1, x0] * (1 - tx) + heights[y0 + 1, x0 + 1] * tx) * ty;
+            return h * size.y;
+        }
+
         float[,,] alphamaps = new float[0, 0, 0];
         public int alphamapResolution { get; set; } = 16;
         public int alphamapLayers { get; set; } = 1;

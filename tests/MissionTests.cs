@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The mission jobs, driven through the player from a mission scene, each with a saved profile in a PlayerPrefs folder of its own.
+[Collection("Engine")]
+public class MissionTests : IDisposable
+{
+	readonly Player player = new Player();
+	string folder;
+
+	public void Dispose()
+	{
+		Directory.Delete(folder, true);
+	}
+
+	// A saved profile whose horse has the first speed preset, the mission made current as the hub does, its scene started.
+	string Start(string constant)
+	{
+		folder = Directory.CreateTempSubdirectory("missiontests").FullName;
+		PlayerPrefs.folder = folder;
+		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Profile p = Profile.CreateDefault();
+		p.name = "Anna";
+		p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
+		p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
+		ProfilesManager.instance.AddNewProfile(p);
+		ProfilesManager.instance.Save();
+		Mission mission = MissionsManager.instance.Missions[constant];
+		p.SetCurrentMissions(mission, MissionsManager.instance.Missions.Where(m => m.HiddenObjective && m.SceneName == mission.SceneName).ToList());
+		return player.Start(mission.SceneName) + player.Run("wait 3");
+	}
+
+	static Profile Current { get { return ProfilesManager.instance.GetCurrentProfile(); } }
+	static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
+	static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
+
+	// Where a ground point is on the screen (GUI coordinates), through the main camera; null when out of view.
+	static Vector2? ScreenOf(Vector3 world)
+	{
+		Camera c = Camera.main;
+		Vector3 d = c.transform.InverseTransformDirection(world - c.transform.position);
+		float h = Mathf.Tan(c.fieldOfView * 0.5f * Mathf.Deg2Rad);
+		Vector2 s = new Vector2((d.x / d.z / (h * c.aspect) + 1) * 512, 768 - (d.y / d.z / h + 1) * 384);
+		return d.z > 1 && s.x > 20 && s.x < 1004 && s.y > 80 && s.y < 740 ? s : (Vector2?)null;
+	}
+
+	string Click(Vector2 s)
+	{
+		return player.Run(string.Format("mouse {0:F0} {1:F0}", s.x, s.y));
+	}
+
+	// Rides to a ground point by clicking it, turning first (a click to the side, ahead) while it is out of view.
+	string RideTo(float x, float z)
+	{
+		string printed = "";
+		Vector3 target = new Vector3(x, 0, z);
+		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4; i++)
+		{
+			Vector2? s = ScreenOf(target);
+			Transform t = Horse.transform;
+			float side = Vector3.Dot(target - t.position, t.right) > 0 ? 3 : -3;
+			printed += Click(s ?? ScreenOf(t.position + t.forward * 4 + t.right * side).Value);
+			while (Move.GetSpeed() > 0 || Move.GetFacingTarget() || !Horse.GetComponent<CameraPickScript>().enabled) printed += player.Run("wait 0.5");
+			printed += player.Run("wait 7");
+		}
+		return printed;
+	}
+
+	static string Last(string printed)
+	{
+		string[] screens = printed.TrimEnd('\n').Split("\n\n");
+		return screens[screens.Length - 1];
+	}
+
+	[Fact]
+	public void TheStartScreenBriefsThenStartLetsThePlayerRide()
+	{
+		string start = Last(Start("EUR_CSO_01"));
+		Assert.Contains("First jumping round: jump every fence in order", start);
+		Assert.Contains("[Start]", start);
+		Assert.Contains("Julie", start);
+		Assert.Contains("Reference time / 00'40''00", start);
+		Assert.Contains("sound: jingles3", player.Run("show") + start);
+		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType(typeof(CSOScript)).Length);
+		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType(typeof(JumpableObjectScript)).Length);
+
+		string play = Last(player.Run("click Start"));
+		Assert.DoesNotContain("[Start]", play);
+		Assert.Contains("00'40''00", play);
+		Assert.Contains("horse: (0, -80) heading 0, standing", player.Run("show"));
+	}
+
+	[Fact]
+	public void TheHorseGoesWhereTheGroundIsClickedWalkingTrottingOrGalloping()
+	{
+		Start("EUR_CARTO_01");
+		player.Run("click Start");
+		Assert.Contains("walking", player.Run("mouse 512 450") + player.Run("show"));
+		Assert.Contains("sound: startMoveStep", player.Run("mouse 512 300"));
+		string far = player.Run("wait 2") + player.Run("show");
+		Assert.Contains("galloping", far);
+		Assert.Contains("sound: stepDirt", far);
+		float z = Horse.transform.position.z;
+		Assert.InRange(z, -75, -55);
+		Assert.Contains("sound: wrongWay", player.Run("wait 8") + RideTo(20, -50) + Click(ScreenOf(new Vector3(62, 0, -65)).Value));
+		Assert.InRange(Horse.transform.position.x, 15, 25);
+	}
+
+	[Fact]
+	public void PassingACheckpointFliesTheCameraToItAndNamesThePlace()
+	{
+		Start("EUR_CARTO_01");
+		player.Run("click Start");
+		CheckPointScript place = GameObject.Find("EUR_CARTO_01_Place1").GetComponent<CheckPointScript>();
+		string printed = player.Run("mouse 512 300") + player.Run("wait 3.5") + player.Run("show");
+		Assert.Contains("PLACE_1", printed);
+		Assert.False(place.IsValidated());
+		player.Run("wait 4");
+		Assert.True(place.IsValidated());
+		Assert.Equal(0, GameObject.Find("EUR_CARTO_01_Place1").GetComponentsInChildren(typeof(Camera)).Length);
+	}
+
+	[Fact]
+	public void EscapeOpensTheMenuToResumeRestartOrForfeit()
+	{
+		Start("EUR_CROSS_01");
+		player.Run("click Start");
+		string menu = Last(player.Run("key Escape"));
+		Assert.Equal(new[] { "[Resume]", "[Objectives]", "[Restart]", "[Forfeit]", "[Exit to the stud farm]" }, menu.Split('\n').Where(l => l.StartsWith("[")).ToArray());
+		Assert.DoesNotContain("[Resume]", Last(player.Run("click Resume")));
+		player.Run("mouse 512 300");
+		Assert.True(Move.GetSpeed() > 0);
+
+		player.Run("key Escape");
+		Assert.Contains("Restart the event?", player.Run("click Restart"));
+		Assert.Contains("== Scene_EUR_Cross ==", player.Run("click Yes") + player.Run("wait 1"));
+		Assert.Contains("[Start]", player.Run("wait 3"));
+		Assert.Equal(new Vector3(0, 0, -90), Horse.transform.position);
+
+		player.Run("click Start");
+		player.Run("key Escape");
+		string end = player.Run("click Forfeit") + player.Run("click Yes") + player.Run("wait 2");
+		Assert.Contains("You forfeited the event.", end);
+		Assert.Contains("Anna\n-", Last(end));
+	}
+
+	[Fact]
+	public void AnEnduranceRaceEndsWithMedalMoneyGainAndGearSavedThenTheMenu()
+	{
+		Start("EUR_COURSE_01");
+		player.Run("click Start");
+		string ride = RideTo(0, -40) + RideTo(40, 0) + RideTo(0, 40);
+		Assert.Contains("sound: jingles1", ride);
+		Assert.Contains("sound: medals1", ride);
+		string end = ride + RideTo(-40, 0) + RideTo(-40, -60) + player.Run("wait 3");
+		File.WriteAllText("/tmp/course.txt", end);
+		Assert.Contains("sound: superWinSound", end);
+		Assert.Contains("medal gold", end);
+		Assert.Contains("[Continue]", Last(end));
+
+		Assert.Contains("You win 40 coins and new items in the shop!", Last(player.Run("click Continue")));
+		Assert.Contains("Your horse's stamina improves!", Last(player.Run("click Continue")));
+		string back = player.Run("click Continue") + player.Run("wait 4");
+		Assert.Contains("== Scene_Loading ==\n", back);
+		Assert.Contains("== Scene_MainMenu ==\n", back);
+
+		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Profile saved = Current;
+		Assert.Equal(MissionScript.Medal.Gold, saved.GetMissionResult("EUR_COURSE_01").medal);
+		Assert.Equal(70, saved.money);
+		Assert.Equal(3, saved.GetCurrentHorse().caracs[(int)HorseCarac.Endurance]);
+	}
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The grooming jobs, driven through the player, each on a PlayerPrefs folder of its own.
+[Collection("Engine")]
+public class NurteringTests : IDisposable
+{
+	readonly Player player = new Player();
+	string folder;
+
+	public void Dispose()
+	{
+		Directory.Delete(folder, true);
+	}
+
+	// A profile that has won every mission before the chapter; its grooming counter is full, as for a new profile.
+	void Prepare(int chapter)
+	{
+		folder = Directory.CreateTempSubdirectory("nurteringtests").FullName;
+		Reload();
+		Profile p = Profile.CreateDefault();
+		p.name = "Anna";
+		foreach (Mission m in MissionsManager.instance.Missions.Where(m => m.Chapter < chapter))
+		{
+			p.SetMissionResult(new Profile.MissionInfo { CONSTANT = m.CONSTANT, medal = MissionScript.Medal.Bronze });
+		}
+		ProfilesManager.instance.AddNewProfile(p);
+		ProfilesManager.instance.Save();
+	}
+
+	void Reload()
+	{
+		PlayerPrefs.folder = folder;
+		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	string Run(params string[] commands)
+	{
+		return string.Concat(commands.Select(player.Run));
+	}
+
+	// Closes the dialogs of the menu.
+	string Dismiss()
+	{
+		string printed = "";
+		for (int i = 0; i < 10 && Player.Screen().Contains("[OK]"); i++)
+		{
+			printed += Run("click OK");
+		}
+		return printed;
+	}
+
+	// From the end of the intro, brushes the body row by row, then the head, showing the progress after each row.
+	string Brush()
+	{
+		string printed = Run("wait 4", "down 260 540");
+		int[][] rows = { new[] { 540, 260, 780 }, new[] { 490, 780, 260 }, new[] { 440, 260, 780 }, new[] { 385, 780, 260 }, new[] { 335, 260, 780 },
+			new[] { 430, 810, 960 }, new[] { 380, 960, 810 }, new[] { 330, 810, 960 }, new[] { 280, 960, 810 }, new[] { 230, 810, 960 } };
+		foreach (int[] row in rows)
+		{
+			int step = row[2] > row[1] ? 50 : -50;
+			for (int x = row[1]; step > 0 ? x <= row[2] : x >= row[2]; x += step)
+			{
+				printed += Run("move " + x + " " + row[0]);
+			}
+			printed += Run("show");
+		}
+		return printed + Run("up");
+	}
+
+	static List<int> Progress(string printed)
+	{
+		return Regex.Matches(printed, @"grooming \(\w+\): (\d+)% of the dirt off").Select(m => int.Parse(m.Groups[1].Value)).ToList();
+	}
+
+	[Fact]
+	public void BrushingCleansTheHorseThenTheOutroGoesBackToTheMenu()
+	{
+		Prepare(3);
+		GUIPageChoixNurter.mode = Nurtering.Mode.Clean;
+		string printed = player.Start("Scene_Nurtering") + Run("show");
+		Assert.Contains("grooming: intro", printed);
+		printed = Brush() + Run("wait 8");
+		List<int> progress = Progress(printed);
+		Assert.True(progress.Count >= 3 && progress[0] > 0);
+		Assert.Equal(progress.OrderBy(p => p), progress);
+		Assert.Contains("sound: NurteringFinished", printed);
+		Assert.Contains("grooming: done", printed);
+		Assert.Contains("== Scene_MainMenu ==", printed);
+	}
+
+	[Fact]
+	public void FoamChosenOnTheGroomingPageIsRinsedOffFoamByFoam()
+	{
+		Prepare(6);
+		player.Start("Scene_MainMenu");
+		Run("click Play");
+		Dismiss();
+		Run("click nurturing");
+		Dismiss();
+		Assert.Contains("[Wash]", Run("show"));
+		Assert.Contains("== Scene_Nurtering ==", Run("click Wash"));
+		string printed = Brush() + Run("show");
+		Assert.Contains("grooming (Foam)", printed);
+		for (int i = 0; i < 5 && Run("show").Contains("foam left at"); i++)
+		{
+			foreach (Match m in Regex.Matches(Run("show"), @"(\d+),(\d+)"))
+			{
+				printed += Run("move " + m.Groups[1].Value + " " + m.Groups[2].Value);
+			}
+		}
+		Assert.Contains("sound: JetOut1", printed);
+		printed += Run("wait 8");
+		Assert.Contains("sound: NurteringFinished", printed);
+		Assert.Contains("== Scene_MainMenu ==", printed);
+	}
+
+	[Fact]
+	public void TheEndResetsTheGroomingCounterSoTheHubLetsTheHorseGoOut()
+	{
+		Prepare(3);
+		string needsCare = LocalizationManager.instance.GetString("TUTO_BESOIN_SOINS");
+		player.Start("Scene_MainMenu");
+		Run("click Play");
+		Dismiss();
+		Assert.Contains(needsCare, Run("click stroll"));
+		Dismiss();
+		Assert.Contains("== Scene_Nurtering ==", Run("click nurturing", "click OK", "wait 1"));
+		Assert.Contains("== Scene_MainMenu ==", Brush() + Run("wait 8"));
+		Reload();
+		Assert.Equal(0, ProfilesManager.instance.GetCurrentProfile().nurteringCounter);
+		Assert.False(ProfilesManager.instance.GetCurrentProfile().MustDoNurtering());
+		Dismiss();
+		string stroll = Run("click stroll");
+		Assert.DoesNotContain(needsCare, stroll);
+		Assert.Contains(LocalizationManager.instance.GetString("GUI_SCREEN_STROLL_EU"), stroll);
+	}
+}
