@@ -1,16 +1,19 @@
 // A mission scene (Scene_EUR_Stroll, Scene_EUR_Jumping, ...), built from the missions that Missions.xml puts in it.
 //
 // Ground: a flat 400 m terrain, corner at (-200, 0, -200); its blocking map (LevelBlockingMap) covers the middle 200 m,
-// x and z from -100 to 100: red (blocked) on a 6 m border and on a pond at x 50..75, z -75..-55, black elsewhere.
-// The horse (HorseRoot) spawns at (0, 0, -80) facing +z, the camera 5.5 m behind it; clicking the ground ahead at the
-// screen's middle column sends it forward: (512, 430) about 6 m ahead (a walk), (512, 380) about 10 m (a trot),
-// (512, 330) about 20 m and (512, 300) about 35 m (a gallop). A mission's objective object (named after its
+// x and z from -100 to 100: red (blocked) on a 6 m border and on a pond at x -30..-10, z -55..-40, black elsewhere.
+// The horse (HorseRoot) spawns at (0, 0, -80) facing +z, the camera 5.5 m behind it and 2.5 m up. From the spawn,
+// clicking (538, 396) sends it 7 m ahead (it walks), (528, 345) 15 m (it trots), (520, 305) 35 m and (519, 300) 40 m,
+// the first place (it gallops), (851, 345) 15 m ahead and 10 m to the right; (174, 307) is the pond (blocked: the
+// wrong-way sound). A click nearer than 5 m to a standing horse does nothing. A mission's objective object (named after its
 // ObjectiveName) carries InGameMainScript, InGameGUIScript, ObjectivesManagerScript and its MissionScript:
 //   CSO: start at the spawn, fences on x = 0 at z = -50, -10, 30, 70 (jumped towards +z).
 //   Cross: spawn at (0, 0, -90), start checkpoint at z = -75, fences at z = -50, -10, 30, end checkpoint at z = 75.
 //   Course: checkpoints at (0, -40), (40, 0), (0, 40), (-40, 0), (-40, -60); Carto: the first 3, 4, 5 of them by the
 //   mission's rank in the scene. Hidden Carto missions (persistent, listed by every main objective): places at
-//   (-70, -60), (-75, 70), (75, 75).
+//   (-70, -60), (-75, 70), (75, 75). A place to explore has a child camera: when the horse gets there the main camera
+//   flies to it and the place's name (LocalString PLACE_n, PLACE_HIDDEN_n) shows; a race's checkpoints have none.
+// Also: the sound objects (BgMusic, BgMusicAlt, AmbiantSounds, MoveAudioSource, Breath), the medals under the camera.
 // Every mission of the scene is built; the horse's Awake tells the objectives which one is played (ControlMission), and
 // the others remove themselves. Without a current mission of this scene, the scene's first main mission is made current.
 using System;
@@ -60,7 +63,7 @@ public static class MissionScene
         {
             ExplorationScript e = Placeholders(new GameObject(m.ObjectiveName).AddComponent<ExplorationScript>());
             e.m_Persistant = true;
-            e.m_Element = CheckPoints(m.ObjectiveName, HiddenPlaces, HiddenPlaces.Length);
+            e.m_Element = CheckPoints(m.ObjectiveName, HiddenPlaces, HiddenPlaces.Length, true);
             e.m_RequiredForBronze = 1;
             e.m_RequiredForSilver = 2;
             e.m_RequiredForGold = 3;
@@ -90,7 +93,7 @@ public static class MissionScene
             for (int x = 0; x < n; x++)
             {
                 float wx = -100 + (x + 0.5f) * 200f / n, wz = -100 + (y + 0.5f) * 200f / n;
-                bool blocked = x < 2 || y < 2 || x >= n - 2 || y >= n - 2 || (wx > 50 && wx < 75 && wz > -75 && wz < -55);
+                bool blocked = x < 2 || y < 2 || x >= n - 2 || y >= n - 2 || (wx > -30 && wx < -10 && wz > -55 && wz < -40);
                 pixels[y * n + x] = blocked ? Color.red : Color.black;
             }
         Texture2D map = new Texture2D(n, n) { name = "LevelBlockingMap" };
@@ -246,7 +249,7 @@ public static class MissionScene
                 break;
             case MissionType.Course:
                 CourseEnduranceScript course = go.AddComponent<CourseEnduranceScript>();
-                course.m_Element = CheckPoints(name, Places, Places.Length);
+                course.m_Element = CheckPoints(name, Places, Places.Length, false);
                 course.m_RequiredForBronze = 3;
                 course.m_RequiredForSilver = 4;
                 course.m_RequiredForGold = 5;
@@ -255,7 +258,7 @@ public static class MissionScene
             default:
                 ExplorationScript carto = go.AddComponent<ExplorationScript>();
                 int count = Mathf.Min(3 + rank, Places.Length);
-                carto.m_Element = CheckPoints(name, Places, count);
+                carto.m_Element = CheckPoints(name, Places, count, true);
                 carto.m_RequiredForBronze = count - 2;
                 carto.m_RequiredForSilver = count - 1;
                 carto.m_RequiredForGold = count;
@@ -296,13 +299,15 @@ public static class MissionScene
         return fences;
     }
 
-    static CheckPointScript[] CheckPoints(string objective, Vector2[] places, int count)
+    // Places to explore are filmed (ExplorationScript hands them its GUI), a race's checkpoints are not.
+    static CheckPointScript[] CheckPoints(string objective, Vector2[] places, int count, bool filmed)
     {
         CheckPointScript[] points = new CheckPointScript[count];
         for (int i = 0; i < count; i++)
         {
             points[i] = CheckPoint(objective + "_Place" + (i + 1), new Vector3(places[i].x, 0, places[i].y), true);
             points[i].m_TextReference = (places == HiddenPlaces ? "PLACE_HIDDEN_" : "PLACE_") + (i + 1);
+            if (!filmed) continue;
             GameObject view = new GameObject(points[i].name + "_Camera");
             view.transform.parent = points[i].transform;
             view.transform.localPosition = new Vector3(10, 6, -10);

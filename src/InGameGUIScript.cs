@@ -2341,7 +2341,6 @@ public class InGameGUIScript : PageInterface
   public void SetMoneyReward(int reward)
   {
     m_MoneyReward = reward;
-    ProfilesManager.instance.GetCurrentProfile().money += reward;
   }
   
   /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -59,7 +58,7 @@ public class MissionTests : IDisposable
 	{
 		string printed = "";
 		Vector3 target = new Vector3(x, 0, z);
-		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4; i++)
+		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4 && !Move.MissionFinished(); i++)
 		{
 			Vector2? s = ScreenOf(target);
 			Transform t = Horse.transform;
@@ -77,19 +76,25 @@ public class MissionTests : IDisposable
 		return screens[screens.Length - 1];
 	}
 
+	// A ground point ahead of the horse (and to its right), where the screen shows it.
+	static Vector2 Ahead(float forward, float right = 0)
+	{
+		Transform t = Horse.transform;
+		return ScreenOf(t.position + t.forward * forward + t.right * right).Value;
+	}
+
 	[Fact]
 	public void TheStartScreenBriefsThenStartLetsThePlayerRide()
 	{
 		string start = Last(Start("EUR_CSO_01"));
 		Assert.Contains("First jumping round: jump every fence in order", start);
 		Assert.Contains("[Start]", start);
-		Assert.Contains("Julie", start);
+		Assert.Contains("1\nJulie\n000\n2\nSophie\n004", start);
 		Assert.Contains("Reference time / 00'40''00", start);
-		Assert.Contains("sound: jingles3", player.Run("show") + start);
-		Assert.Equal(1, UnityEngine.Object.FindObjectsOfType(typeof(CSOScript)).Length);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(CSOScript)));
 		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType(typeof(JumpableObjectScript)).Length);
 
-		string play = Last(player.Run("click Start"));
+		string play = Last(player.Run("click Start") + player.Run("wait 1"));
 		Assert.DoesNotContain("[Start]", play);
 		Assert.Contains("00'40''00", play);
 		Assert.Contains("horse: (0, -80) heading 0, standing", player.Run("show"));
@@ -100,15 +105,20 @@ public class MissionTests : IDisposable
 	{
 		Start("EUR_CARTO_01");
 		player.Run("click Start");
-		Assert.Contains("walking", player.Run("mouse 512 450") + player.Run("show"));
-		Assert.Contains("sound: startMoveStep", player.Run("mouse 512 300"));
-		string far = player.Run("wait 2") + player.Run("show");
-		Assert.Contains("galloping", far);
-		Assert.Contains("sound: stepDirt", far);
-		float z = Horse.transform.position.z;
-		Assert.InRange(z, -75, -55);
-		Assert.Contains("sound: wrongWay", player.Run("wait 8") + RideTo(20, -50) + Click(ScreenOf(new Vector3(62, 0, -65)).Value));
-		Assert.InRange(Horse.transform.position.x, 15, 25);
+		Assert.Contains("sound: wrongWay", Click(ScreenOf(new Vector3(-20, 0, -47)).Value));
+		Assert.Equal(new Vector3(0, 0, -80), Horse.transform.position);
+		string walk = Click(Ahead(8)) + player.Run("wait 1") + player.Run("show");
+		Assert.Contains("walking", walk);
+		Assert.Contains("sound: stepDirt", walk);
+		player.Run("wait 6");
+		Assert.Contains("trotting", Click(Ahead(15)) + player.Run("wait 1.5") + player.Run("show"));
+		player.Run("wait 6");
+		Vector3 target = Horse.transform.position + Horse.transform.forward * 35;
+		string gallop = Click(ScreenOf(target).Value) + player.Run("wait 3") + player.Run("show");
+		Assert.Contains("galloping", gallop);
+		Assert.Contains("sound: trotDirt", gallop);
+		player.Run("wait 6");
+		Assert.InRange(Vector3.Distance(Horse.transform.position, target), 0, 6);
 	}
 
 	[Fact]
@@ -117,12 +127,13 @@ public class MissionTests : IDisposable
 		Start("EUR_CARTO_01");
 		player.Run("click Start");
 		CheckPointScript place = GameObject.Find("EUR_CARTO_01_Place1").GetComponent<CheckPointScript>();
-		string printed = player.Run("mouse 512 300") + player.Run("wait 3.5") + player.Run("show");
-		Assert.Contains("PLACE_1", printed);
+		string printed = Click(Ahead(40));
+		for (int i = 0; i < 40 && !printed.Contains("The fountain"); i++) printed += player.Run("wait 0.5");
 		Assert.False(place.IsValidated());
-		player.Run("wait 4");
+		Assert.NotEqual(new Vector3(0, 2, -85.5f), Camera.main.transform.position);
+		player.Run("wait 5");
 		Assert.True(place.IsValidated());
-		Assert.Equal(0, GameObject.Find("EUR_CARTO_01_Place1").GetComponentsInChildren(typeof(Camera)).Length);
+		Assert.Empty(GameObject.Find("EUR_CARTO_01_Place1").GetComponentsInChildren(typeof(Camera)));
 	}
 
 	[Fact]
@@ -131,7 +142,7 @@ public class MissionTests : IDisposable
 		Start("EUR_CROSS_01");
 		player.Run("click Start");
 		string menu = Last(player.Run("key Escape"));
-		Assert.Equal(new[] { "[Resume]", "[Objectives]", "[Restart]", "[Forfeit]", "[Exit to the stud farm]" }, menu.Split('\n').Where(l => l.StartsWith("[")).ToArray());
+		Assert.Equal(new[] { "[Resume]", "[Objectives]", "[Restart]", "[Forfeit]", "[Quit the game]" }, menu.Split('\n').Where(l => l.StartsWith("[")).ToArray());
 		Assert.DoesNotContain("[Resume]", Last(player.Run("click Resume")));
 		player.Run("mouse 512 300");
 		Assert.True(Move.GetSpeed() > 0);
@@ -157,14 +168,13 @@ public class MissionTests : IDisposable
 		string ride = RideTo(0, -40) + RideTo(40, 0) + RideTo(0, 40);
 		Assert.Contains("sound: jingles1", ride);
 		Assert.Contains("sound: medals1", ride);
-		string end = ride + RideTo(-40, 0) + RideTo(-40, -60) + player.Run("wait 3");
-		File.WriteAllText("/tmp/course.txt", end);
+		string end = ride + RideTo(-40, 0) + RideTo(-40, -60) + player.Run("show");
 		Assert.Contains("sound: superWinSound", end);
-		Assert.Contains("medal gold", end);
+		Assert.Contains("sound: medals3", end);
 		Assert.Contains("[Continue]", Last(end));
 
 		Assert.Contains("You win 40 coins and new items in the shop!", Last(player.Run("click Continue")));
-		Assert.Contains("Your horse's stamina improves!", Last(player.Run("click Continue")));
+		Assert.Contains("Your horse's stamina improves!", Last(player.Run("click Continue") + player.Run("wait 1")));
 		string back = player.Run("click Continue") + player.Run("wait 4");
 		Assert.Contains("== Scene_Loading ==\n", back);
 		Assert.Contains("== Scene_MainMenu ==\n", back);

@@ -189,7 +189,12 @@ namespace UnityEngine
             Vector3 a = from.normalized, b = to.normalized;
             float d = Vector3.Dot(a, b);
             if (d > 0.999999f) return identity;
-            if (d < -0.999999f) return AngleAxis(180, Vector3.Orthogonal(a));
+            if (d < -0.999999f)
+            {
+                // Unity's choice of axis for opposite vectors (transform.right = -right turns about y).
+                Vector3 x = Math.Abs(a.x) < Math.Abs(a.y) ? (Math.Abs(a.x) < Math.Abs(a.z) ? Vector3.right : Vector3.forward) : (Math.Abs(a.y) < Math.Abs(a.z) ? Vector3.up : Vector3.forward);
+                return AngleAxis(180, Vector3.Cross(a, x).normalized);
+            }
             return AngleAxis((float)Math.Acos(d) * Mathf.Rad2Deg, Vector3.Cross(a, b));
         }
 
