@@ -13,7 +13,8 @@
 //   mission's rank in the scene. Hidden Carto missions (persistent, listed by every main objective): places at
 //   (-70, -60), (-75, 70), (75, 75). A place to explore has a child camera: when the horse gets there the main camera
 //   flies to it and the place's name (LocalString PLACE_n, PLACE_HIDDEN_n) shows; a race's checkpoints have none.
-// Also: the sound objects (BgMusic, BgMusicAlt, AmbiantSounds, MoveAudioSource, Breath), the medals under the camera.
+// Also: the sound objects (BgMusic, BgMusicAlt, AmbiantSounds, MoveAudioSource, Breath), the medals under the camera,
+// props (see Scenery), the tutorials shown when the horse runs out of stamina and at its first refusal (see Tutorials).
 // Every mission of the scene is built; the horse's Awake tells the objectives which one is played (ControlMission), and
 // the others remove themselves. Without a current mission of this scene, the scene's first main mission is made current.
 using System;
@@ -47,8 +48,10 @@ public static class MissionScene
         Player.onShow = View;
 
         Ground();
+        Scenery();
         MoveToPosScript horse = Horse(missions[0].ObjectiveName);
         Sounds();
+        Tutorials();
         Camera camera = MainCamera(horse);
         foreach (string medal in new[] { "medal_bronze", "medal_silver", "medal_gold" })
         {
@@ -86,6 +89,10 @@ public static class MissionScene
         terrain.terrainData = data;
         go.AddComponent<TerrainCollider>().terrainData = data;
         go.AddComponent<TerrainSoundEmitterScript>().m_SplatSoundTypes = new[] { SoundEmitterScript.SoundType.Dirt, SoundEmitterScript.SoundType.Concrete, SoundEmitterScript.SoundType.Wood, SoundEmitterScript.SoundType.None };
+        TerrainLOD lod = go.AddComponent<TerrainLOD>();
+        lod.targetTerrain = terrain;
+        lod.LOD = 1;
+        RenderSettings.fog = true;
 
         const int n = 64;
         Color[] pixels = new Color[n * n];
@@ -99,6 +106,47 @@ public static class MissionScene
         Texture2D map = new Texture2D(n, n) { name = "LevelBlockingMap" };
         map.SetPixels(pixels);
         new GameObject("LevelBlockingMap").AddComponent<LevelCollision>().CollisionMap = map;
+    }
+
+    // Set roughly above the ground, each prop is put on it (GroundAlignScript): trees on the east border, hidden
+    // from a camera more than 100 m away; a paddock fence on x = 60, z -75..-65, whose top pole breaks when the horse
+    // goes through and whose two rails (Barre0, Barre1) sound when it hits them; a horseshoe spinning at (30, -60).
+    static void Scenery()
+    {
+        foreach (float z in new[] { -40f, 20f, 80f })
+        {
+            GameObject tree = Prop("Tree", new Vector3(95, 4, z), null);
+            tree.AddComponent<Renderer>();
+            tree.AddComponent<CullByDistance>().CullDistance = 100f;
+        }
+        GameObject paddock = Prop("Paddock", new Vector3(60, 2, -70), null);
+        paddock.AddComponent<AudioSource>();
+        BoxCollider pole = Prop("Pole", new Vector3(0, 1.5f, 0), paddock).AddComponent<BoxCollider>();
+        pole.isTrigger = true;
+        pole.size = new Vector3(0.1f, 0.1f, 10f);
+        pole.gameObject.AddComponent<BreakableObjectScript>();
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject rail = Prop("Barre" + i, new Vector3(0, 0.5f + 0.5f * i, 0), paddock);
+            rail.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 10f);
+            rail.AddComponent<Rigidbody>().useGravity = false;
+            rail.AddComponent<AudioSource>();
+            Placeholders(rail.AddComponent<SoundCollisionScript>());
+        }
+        GameObject horseshoe = new GameObject("Horseshoe");
+        horseshoe.transform.position = new Vector3(30, 1.2f, -60);
+        horseshoe.AddComponent<Renderer>();
+        horseshoe.AddComponent<PickableObjectScript>();
+        horseshoe.AddComponent<PickableAnimScript>().vertical = true;
+    }
+
+    static GameObject Prop(string name, Vector3 position, GameObject parent)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent.transform;
+        go.transform.localPosition = position;
+        if (parent == null) go.AddComponent<GroundAlignScript>();
+        return go;
     }
 
     // ---- the horse ----
@@ -182,6 +230,7 @@ public static class MissionScene
         go.transform.position = target.position + new Vector3(0, 2, -5.5f);
         go.transform.LookAt(target.position + Vector3.up);
         Camera camera = go.AddComponent<Camera>();
+        go.AddComponent<CameraAspectAuto>();
         horse.GetComponent<CameraLateralOffsetScript>().m_TargetCamera = camera;
         return camera;
     }
@@ -202,6 +251,21 @@ public static class MissionScene
         if (clip != null) source.clip = new AudioClip { name = clip, length = 60f };
         source.loop = loop;
         return source;
+    }
+
+    // ---- tutorials: one a message, named after its text, shown once a profile ----
+    static void Tutorials()
+    {
+        foreach (string t in new[] { "EnduranceDepleted:ENDURANCE", "JumpingRefusal:REFUS" })
+        {
+            string[] p = t.Split(':');
+            TutorialScript tuto = new GameObject("TUTO_MECANIQUE_" + p[1]).AddComponent<TutorialScript>();
+            tuto.m_ReactToEvent = (TutorialScript.TypeMessage)Enum.Parse(typeof(TutorialScript.TypeMessage), p[0]);
+            tuto.m_TutorialMessage = new[] { tuto.name };
+            tuto.m_OccurOnlyOnce = true;
+            tuto.m_FlagguedTutorial = true;
+            tuto.m_InvalidatedByFlag = tuto.name;
+        }
     }
 
     // ---- objectives ----
@@ -313,6 +377,7 @@ public static class MissionScene
             view.transform.localPosition = new Vector3(10, 6, -10);
             view.transform.LookAt(points[i].transform.position + Vector3.up);
             view.AddComponent<Camera>().fieldOfView = 50f;
+            view.AddComponent<CameraFogRemover>();
         }
         return points;
     }
@@ -362,7 +427,7 @@ public static class MissionScene
         return component;
     }
 
-    // `show`'s line of the 3D scene: the horse (where, which way, what it does) and a medal popping up.
+    // `show`'s line of the 3D scene: the horse (where, which way, what it does), a medal popping up, the jump under way.
     public static string View()
     {
         GameObject horse = GameObject.FindWithTag("Player");
@@ -379,6 +444,21 @@ public static class MissionScene
         string line = string.Format("horse: ({0:F0}, {1:F0}) heading {2:F0}, {3}", p.x, p.z, horse.transform.eulerAngles.y, doing);
         foreach (MedalFeedbackScript medal in UnityEngine.Object.FindObjectsOfType(typeof(MedalFeedbackScript)))
             if (((Renderer)medal.GetComponentInChildren(typeof(Renderer))).enabled) line += "; " + medal.name.Replace("_", " ");
-        return line;
+        return line + JumpState();
+    }
+
+    // The fence being jumped, from its private phase and indicator (nothing on screen shows when to click).
+    static string JumpState()
+    {
+        foreach (JumpableObjectScript fence in UnityEngine.Object.FindObjectsOfType(typeof(JumpableObjectScript)))
+        {
+            string phase = typeof(JumpableObjectScript).GetField("m_Phase", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fence).ToString();
+            string go = typeof(JumpableObjectScript).GetField("m_Indicator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fence).ToString();
+            if (phase == "Approach") return "; jump: approach";
+            if (phase == "Inputs") return go == "Go" ? "; jump: click now" : "; jump: get ready";
+            if (phase == "Jumping") return "; jump: in the air";
+            if (phase == "Refused") return "; jump: refused";
+        }
+        return "";
     }
 }

@@ -8,7 +8,8 @@
 //                          (Application.LoadLevel only asks for it; the switch happens at the end of the frame.)
 //   Engine.Frame()         one frame: Time += 1/30 s; this frame's queued input; Start; physics (Physics.Step:
 //                          trigger and collision messages); Update; animations and
-//                          sounds advance (animation events); LateUpdate; OnGUI once per GUI event (Layout, each
+//                          sounds advance (animation events); LateUpdate; each enabled camera's scripts get
+//                          OnPreRender then OnPostRender; OnGUI once per GUI event (Layout, each
 //                          input event, Repaint); deferred Destroy; the pending level switch.
 //   Input queue            Engine.Click(x, y) (button down this frame, up the next), MouseDown(x, y),
 //                          MouseMove(x, y) (a drag while the button is held), MouseUp(), Key(KeyCode) (down this
@@ -116,6 +117,10 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
                 if (!c.destroyed && c.gameObject.active && (!(c is Behaviour) || ((Behaviour)c).enabled)) c.EngineAdvance(Time.deltaTime);
             foreach (Component c in all) if (Runs(c)) Call(c, "LateUpdate");
+            foreach (Component c in components.ToArray())
+                if (c is Camera && !c.destroyed && c.gameObject.active && ((Camera)c).enabled)
+                    foreach (string message in new[] { "OnPreRender", "OnPostRender" })
+                        foreach (Component s in c.gameObject.components.ToArray()) if (Runs(s)) Call(s, message);
 
             GuiPass(new Event(EventType.Layout));
             foreach (Event e in events) GuiPass(e);

@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Endurance races, explorations, in-game tutorials and the scene's props, driven through the player as in MissionTests.
+[Collection("Engine")]
+public class CourseTests : IDisposable
+{
+	readonly Player player = new Player();
+	string folder;
+
+	public void Dispose() { Directory.Delete(folder, true); }
+
+	// As in MissionTests: a saved profile (made once, then reloaded from its folder), the mission made current, its scene
+	// started; with play, Start clicked.
+	string Start(string constant, bool play = true)
+	{
+		PlayerPrefs.folder = folder = folder ?? Directory.CreateTempSubdirectory("coursetests").FullName;
+		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		if (Current == null)
+		{
+			Profile p = Profile.CreateDefault();
+			p.name = "Anna";
+			p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
+			p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
+			ProfilesManager.instance.AddNewProfile(p);
+			ProfilesManager.instance.Save();
+		}
+		Mission mission = MissionsManager.instance.Missions[constant];
+		Current.SetCurrentMissions(mission, MissionsManager.instance.Missions.Where(m => m.HiddenObjective && m.SceneName == mission.SceneName).ToList());
+		return player.Start(mission.SceneName) + player.Run("wait 3") + (play ? player.Run("click Start") : "");
+	}
+
+	static Profile Current { get { return ProfilesManager.instance.GetCurrentProfile(); } }
+	static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
+	static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
+	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	static Vector2? ScreenOf(Vector3 world)
+	{
+		Camera c = Camera.main;
+		Vector3 d = c.transform.InverseTransformDirection(world - c.transform.position);
+		float h = Mathf.Tan(c.fieldOfView * 0.5f * Mathf.Deg2Rad);
+		Vector2 s = new Vector2((d.x / d.z / (h * c.aspect) + 1) * 512, 768 - (d.y / d.z / h + 1) * 384);
+		return d.z > 1 && s.x > 20 && s.x < 1004 && s.y > 80 && s.y < 740 ? s : (Vector2?)null;
+	}
+
+	string Click(Vector2 s) { return player.Run(string.Format("mouse {0:F0} {1:F0}", s.x, s.y)); }
+
+	// As in MissionTests, each wait bounded (a tutorial stops the horse where it is).
+	string RideTo(float x, float z)
+	{
+		string printed = "";
+		Vector3 target = new Vector3(x, 0, z);
+		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4 && !Move.MissionFinished(); i++)
+		{
+			Transform t = Horse.transform;
+			printed += Click(ScreenOf(target) ?? ScreenOf(t.position + t.forward * 4 + t.right * (Vector3.Dot(target - t.position, t.right) > 0 ? 3 : -3)).Value);
+			for (int w = 0; w < 60 && (Move.GetSpeed() > 0 || Move.GetFacingTarget() || !Horse.GetComponent<CameraPickScript>().enabled); w++) printed += player.Run("wait 0.5");
+			printed += player.Run("wait 7");
+		}
+		return printed;
+	}
+
+	string ContinueToTheMenu(string printed = "")
+	{
+		for (int i = 0; i < 6 && !printed.Contains("== Scene_MainMenu =="); i++) printed += player.Run("click Continue") + player.Run("wait 2");
+		return printed;
+	}
+
+	static string Last(string printed) { return printed.TrimEnd('\n').Split("\n\n").Last(); }
+
+	static string[] Images() { return Engine.lastRepaint.Where(r => r.kind == "Texture" && r.alpha > 0).Select(r => r.image).ToArray(); }
+
+	[Fact]
+	public void AnEnduranceRaceTakenInAnyOrderGivesEachMedalInTurnAndEndsBeforeTheStaminaRunsOut()
+	{
+		Start("EUR_COURSE_01");
+		string bronze = RideTo(-40, -60) + RideTo(-40, 0) + RideTo(0, 40);
+		Assert.Contains("sound: jingles1\nsound: medals1", bronze);
+		Assert.DoesNotContain("medals2", bronze);
+		Assert.Contains("sound: medals2", RideTo(40, 0));
+		string end = RideTo(0, -40);
+		Assert.Contains("sound: medals3", end);
+		Assert.Contains("Forest ride is over.", Last(end));
+		Assert.InRange(Move.GetEndurance(), 1f, Move.GetEnduranceMax() - 250f);
+		Assert.Equal(MissionScript.Medal.Gold, Current.GetMissionResult("EUR_COURSE_01").medal);
+	}
+
+	[Fact]
+	public void RunningOutOfStaminaStopsTheHorseShowsItsTutorialAndEndsTheRaceWithoutMedal()
+	{
+		Start("EUR_COURSE_01");
+		string ride = RideTo(0, -40) + RideTo(40, 0);
+		for (int i = 0; i < 8 && Move.GetEndurance() > 0; i++) ride += RideTo(85, i % 2 == 0 ? 60 : -80);
+		Assert.Contains("sound: winSound\nsound: popupSound\n", ride);
+		Assert.StartsWith("Watch the stamina: it drops with every metre ridden, and the ride stops when it runs out.\n[Continue]", Last(ride));
+
+		Assert.Contains("Forest ride is over.", Last(player.Run("click Continue") + player.Run("wait 1")));
+		Assert.Contains("Your horse's stamina improves!", ContinueToTheMenu());
+		Assert.Equal((MissionScript.Medal.None, 3), (Current.GetMissionResult("EUR_COURSE_01").medal, Current.GetCurrentHorse().caracs[(int)HorseCarac.Endurance]));
+	}
+
+	[Fact]
+	public void AnExplorationEndsWithGoldWhenItsLastPlaceIsFound()
+	{
+		Start("EUR_CARTO_01");
+		Assert.DoesNotContain("Estate tour is over.", RideTo(0, -40) + RideTo(40, 0));
+		string end = RideTo(0, 40) + player.Run("show");
+		Assert.Contains("Estate tour is over.", Last(end));
+		Assert.Contains("victory", Last(end));
+		Profile.MissionInfo result = Current.GetMissionResult("EUR_CARTO_01");
+		Assert.Equal((MissionScript.Medal.Gold, 3, 3), (result.medal, result.m_BestScore, result.m_ScoreMax));
+	}
+
+	[Fact]
+	public void AHiddenExplorationKeepsItsPlacesInTheProfileAndShowsThemOnTheNextVisit()
+	{
+		Start("EUR_COURSE_01");
+		Assert.Contains("sound: medals1", RideTo(-70, -60));
+		ContinueToTheMenu(player.Run("key Escape") + player.Run("click Forfeit") + player.Run("click Yes"));
+
+		Start("EUR_CARTO_01", false);
+		Assert.Equal(new[] { "EUR_HIDDEN_01_Place1" }, Current.GetObjectivePickedupObjects("EUR_HIDDEN_01"));
+		Assert.Equal(MissionScript.Medal.Bronze, Current.GetMissionResult("EUR_HIDDEN_01").medal);
+		Assert.Equal(new[] { "PersistantExplorationObject_Texture1" }, Images().Where(i => i.StartsWith("PersistantExplorationObject")));
+		Assert.True(Find<CheckPointScript>("EUR_HIDDEN_01_Place1").IsValidated());
+		player.Run("click Start");
+		string found = RideTo(20, 0) + RideTo(-75, 70);
+		Assert.Contains("sound: medals2", found);
+		Assert.DoesNotContain("medals1", found);
+		Assert.Contains("PersistantExplorationObject_Texture2", Images());
+	}
+
+	// A refusal at the first fence, the horse set 45° off its axis (as in JumpingTests).
+	string Refuse()
+	{
+		Vector3 dir = Quaternion.Euler(0, 45, 0) * Vector3.forward, start = new Vector3(0, 0, -62) - dir * 8;
+		Horse.transform.position = start;
+		Move.SetHeading2D(dir);
+		Move.SetNewTarget(start + dir * 16, false);
+		string printed = "";
+		for (int i = 0; i < 60 && !Move.GetRefusal(); i++) printed += player.Run("wait 0.1");
+		return printed + player.Run("wait 1");
+	}
+
+	[Fact]
+	public void ATutorialShowsOnItsMessageClosesWithContinueAndIsNotShownAgainOnceSeen()
+	{
+		Start("EUR_CSO_01");
+		const string text = "Your horse refused: take a run-up and try again. Too many refusals eliminate you.";
+		Assert.StartsWith(text + "\n[Continue]", Last(Refuse()));
+		Assert.DoesNotContain(text, Last(player.Run("click Continue")));
+		Assert.Contains("TUTO_MECANIQUE_REFUS", Current.tutoPassed);
+
+		Start("EUR_CSO_01");
+		Assert.Null(GameObject.Find("TUTO_MECANIQUE_REFUS"));
+		Assert.DoesNotContain(text, Refuse());
+		Assert.True(Move.GetRefusal());
+	}
+
+	class FogProbe : MonoBehaviour { public int withoutFog; void OnPreRender() { if (!RenderSettings.fog) withoutFog++; } }
+
+	[Fact]
+	public void ThePropsAreGroundedCulledAnimatedBrokenAndHeard()
+	{
+		Start("EUR_COURSE_01", false);
+		GameObject[] trees = UnityEngine.Object.FindObjectsOfType(typeof(CullByDistance)).Select(c => ((Component)c).gameObject).ToArray();
+		Assert.All(trees, t => Assert.Equal(0f, t.transform.position.y));
+		Assert.Equal(new[] { false, false, false }, trees.Select(t => t.renderer.enabled));
+		Assert.Equal(1, Find<Terrain>("Terrain").heightmapMaximumLOD);
+		Assert.Equal(4f / 3f, Camera.main.aspect);
+		FogProbe probe = GameObject.Find("EUR_HIDDEN_01_Place1_Camera").AddComponent<FogProbe>();
+		Transform shoe = GameObject.Find("Horseshoe").transform;
+		float turned = shoe.eulerAngles.y, height = shoe.position.y;
+		player.Run("wait 1");
+		Assert.Equal(30, probe.withoutFog);
+		Assert.True(RenderSettings.fog);
+		Assert.InRange(Mathf.DeltaAngle(turned, shoe.eulerAngles.y), -101f, -99f);
+		Assert.NotEqual(height, shoe.position.y);
+
+		player.Run("click Start");
+		string ride = RideTo(75, -70);
+		Assert.Equal(2, ride.Split("sound: BarrierHorse1").Length - 1);
+		Assert.True(Find<BreakableObjectScript>("Pole").IsBroken());
+		Assert.Equal(new[] { true, true, false }, trees.Select(t => t.renderer.enabled));
+	}
+
+	[Fact]
+	public void ExplorationMedalsGoByPlacesFoundAndATutorialRunsOnlyOnceActivated()
+	{
+		Start("EUR_CARTO_02", false);
+		ExplorationScript carto = Find<ExplorationScript>("EUR_CARTO_02");
+		string medals = "";
+		for (int n = 0; n <= 5; n++)
+		{
+			if (n > 0) Find<CheckPointScript>("EUR_CARTO_02_Place" + n).Validate();
+			carto.MissionComplete();
+			carto.Terminate(ObjectivesManagerScript.EndingCause.Forfeit);
+			medals += carto.GetMedal() + " ";
+		}
+		Assert.Equal("None None None Bronze Silver Gold ", medals);
+
+		Start("EUR_COURSE_01");
+		GameObject go = new GameObject("Tuto") { active = false };
+		TutorialScript tuto = go.AddComponent<TutorialScript>();
+		tuto.m_ActivatedBy = TutorialScript.TypeMessage.StartedCourse;
+		tuto.m_ReactToEvent = TutorialScript.TypeMessage.MaxSpeedReached;
+		tuto.m_DeactivatedBy = TutorialScript.TypeMessage.CoveredDistance;
+		tuto.m_TutorialMessage = new[] { "TUTO_MECANIQUE_VITESSE" };
+		tuto.m_InvalidatedByFlag = "";
+		go.active = true;
+		tuto.SetGUIScript(Find<InGameGUIScript>("EUR_COURSE_01"));
+		TutorialScript.Broadcast(TutorialScript.TypeMessage.MaxSpeedReached);
+		Assert.DoesNotContain("Click further away", player.Run("wait 1"));
+		TutorialScript.Broadcast(TutorialScript.TypeMessage.StartedCourse);
+		TutorialScript.Broadcast(TutorialScript.TypeMessage.MaxSpeedReached);
+		Assert.Contains("Click further away to go faster, closer to slow down.", Last(player.Run("wait 1")));
+		player.Run("click Continue");
+		TutorialScript.Broadcast(TutorialScript.TypeMessage.CoveredDistance);
+		player.Run("wait 0.1");
+		Assert.Null(GameObject.Find("Tuto"));
+	}
+}

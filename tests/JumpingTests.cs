@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jumps in show jumping and cross-country, driven through the player and followed on the "jump:" words of `show`.
+[Collection("Engine")]
+public class JumpingTests : IDisposable
+{
+	readonly Player player = new Player();
+	string folder;
+
+	public void Dispose() { Directory.Delete(folder, true); }
+
+	// As in MissionTests: a saved profile, the mission made current, its scene started; then Start clicked.
+	string Start(string constant)
+	{
+		folder = folder ?? Directory.CreateTempSubdirectory("jumpingtests").FullName;
+		PlayerPrefs.folder = folder;
+		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Profile p = Profile.CreateDefault();
+		p.name = "Anna";
+		p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
+		p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
+		ProfilesManager.instance.AddNewProfile(p);
+		ProfilesManager.instance.Save();
+		Mission mission = MissionsManager.instance.Missions[constant];
+		p.SetCurrentMissions(mission, MissionsManager.instance.Missions.Where(m => m.HiddenObjective && m.SceneName == mission.SceneName).ToList());
+		return player.Start(mission.SceneName) + player.Run("wait 3") + player.Run("click Start");
+	}
+
+	static Profile.MissionInfo Result(string constant) { return ProfilesManager.instance.GetCurrentProfile().GetMissionResult(constant); }
+	static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
+	static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
+	static JumpableObjectScript Fence(string objective, int n) { return UnityEngine.Object.FindObjectsOfType(typeof(JumpableObjectScript)).Cast<JumpableObjectScript>().Single(f => f.name.StartsWith(objective + "_Fence" + n + "_")); }
+
+	static Vector2? ScreenOf(Vector3 world)
+	{
+		Camera c = Camera.main;
+		Vector3 d = c.transform.InverseTransformDirection(world - c.transform.position);
+		float h = Mathf.Tan(c.fieldOfView * 0.5f * Mathf.Deg2Rad);
+		Vector2 s = new Vector2((d.x / d.z / (h * c.aspect) + 1) * 512, 768 - (d.y / d.z / h + 1) * 384);
+		return d.z > 1 && s.x > 20 && s.x < 1004 && s.y > 80 && s.y < 740 ? s : (Vector2?)null;
+	}
+
+	string Click(Vector2 s) { return player.Run(string.Format("mouse {0:F0} {1:F0}", s.x, s.y)); }
+	string Click(float x, float z) { return Click(ScreenOf(new Vector3(x, 0, z)).Value); }
+
+	// As in MissionTests, without its pause at each stop: rides to a ground point, turning first while it is out of view.
+	string RideTo(float x, float z)
+	{
+		string printed = "";
+		Vector3 target = new Vector3(x, 0, z);
+		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4 && !Move.MissionFinished(); i++)
+		{
+			Transform t = Horse.transform;
+			printed += Click(ScreenOf(target) ?? ScreenOf(t.position + t.forward * 4 + t.right * (Vector3.Dot(target - t.position, t.right) > 0 ? 3 : -3)).Value);
+			while (Move.GetSpeed() > 0 || Move.GetFacingTarget() || !Horse.GetComponent<CameraPickScript>().enabled) printed += player.Run("wait 0.5");
+		}
+		return printed;
+	}
+
+	static string Last(string printed) { return printed.TrimEnd('\n').Split("\n\n").Last(); }
+	static string State(string show) { return show.Contains("; jump: ") ? show.Split("; jump: ")[1].Split('\n')[0] : ""; }
+
+	// Looks at `show` every 0.1 s until a jump is over, clicking once in each window listed (1-3; 0: a stray click as it
+	// first says "get ready").
+	string Jump(params int[] clicks)
+	{
+		string printed = "", was = "";
+		for (int i = 0, window = 0; i < 400; i++)
+		{
+			string now = State(Last(printed += player.Run("show")));
+			if (was != "" && now == "") break;
+			if (now == "click now" && was != now && clicks.Contains(++window) || now == "get ready" && was == "approach" && clicks.Contains(0))
+				printed += player.Run("mouse 512 600");
+			printed += player.Run("wait 0.1");
+			was = now;
+		}
+		return printed + player.Run("wait 3") + player.Run("show");
+	}
+
+	// Rides at the fence at z from its left, some 50° off its axis, then waits until the horse is put past it.
+	string Refuse(float z)
+	{
+		string printed = RideTo(-8, z - 22) + RideTo(-8, z - 12) + Click(0, z - 6);
+		for (int i = 0; i < 50 && !Move.GetRefusal(); i++) printed += player.Run("wait 0.1");
+		printed += player.Run("show") + player.Run("wait 1");
+		if (!Move.MissionFinished() && Last(printed).Contains("[Continue]")) printed += player.Run("click Continue");
+		for (int i = 0; i < 40 && Move.GetRefusal(); i++) printed += player.Run("wait 0.5") + player.Run("show");
+		return printed + player.Run("wait 1") + player.Run("show");
+	}
+
+	[Fact]
+	public void AShowJumpingRoundTakesTheFencesInOrderAndEndsWithItsTimeAndMedal()
+	{
+		Start("EUR_CSO_01");
+		string round = "";
+		for (int n = 1; n <= 4; n++)
+		{
+			Assert.True(Fence("EUR_CSO_01", n).GetJumpable() && (n == 4 || !Fence("EUR_CSO_01", n + 1).GetJumpable()));
+			round += Click(0, -40 + 40 * n) + Jump(1, 2, 3);
+			Assert.True(Fence("EUR_CSO_01", n).IsValidated());
+		}
+		Assert.All(new[] { "galloping; jump: approach\n", "jump: get ready\n", "jump: click now\n", "jumping; jump: in the air\n" }, state => Assert.Contains(state, round));
+		Assert.Equal(4, round.Split("sound: sfxJump1").Length - 1);
+		Assert.Contains("1\nAnna\n000\n2\nJulie\n000", Last(round));
+		Assert.Contains("Your time / 00'3", Last(round));
+		Assert.Equal(MissionScript.Medal.Gold, Result("EUR_CSO_01").medal);
+		Assert.InRange(Result("EUR_CSO_01").m_BestTime, 20f, 40f);
+	}
+
+	[Fact]
+	public void ARefusalPutsTheHorsePastTheFenceWithItsPenaltyAndTheThirdEliminates()
+	{
+		Start("EUR_CSO_01");
+		string first = Refuse(-50);
+		Assert.Contains("refusing; jump: refused\n", first);
+		Assert.Contains("Menu\n008\n1\n", Last(first));
+		Assert.Contains("horse: (0, -45) heading 23, standing", Last(first));
+		Assert.True(Fence("EUR_CSO_01", 2).GetJumpable());
+		string end = Last(Refuse(-10) + Refuse(30));
+		Assert.Contains("Eliminated: too many refusals.", end);
+		Assert.Contains("6\nAnna\n-\nYour time", end);
+		Assert.Equal(MissionScript.Medal.TooManyRefusals, Result("EUR_CSO_01").medal);
+	}
+
+	[Fact]
+	public void ACrossCountryRoundIsTimedFromTheStartCheckpointToTheEndAndCountsNoMisses()
+	{
+		Start("EUR_CROSS_01");
+		Assert.EndsWith("000\n01'00''00\n03'00''00\n00'00''00", Last(Click(0, -40) + player.Run("wait 0.3")));
+		string round = Jump() + Click(0, 0) + Jump() + Click(0, 40) + Jump();
+		Assert.True(Fence("EUR_CROSS_01", 3).IsValidated());
+		Assert.Contains("Menu\n000\n", Last(round));
+		string end = Last(round + Click(0, 80) + player.Run("wait 8") + player.Run("show"));
+		Assert.Contains("1\nAnna\n000\n2\nJulie\n000", end);
+		Assert.Equal(MissionScript.Medal.Gold, Result("EUR_CROSS_01").medal);
+		Assert.InRange(Result("EUR_CROSS_01").m_BestTime, 20f, 60f);
+	}
+
+	[Fact]
+	public void OnlyClicksInTheWindowsCountAndOneHitMissesUnlessAStrayClickCameWithIt()
+	{
+		foreach (var (clicks, missed) in new[] { (new int[0], true), (new[] { 2 }, true), (new[] { 0, 2 }, false), (new[] { 1, 3 }, false) })
+		{
+			Start("EUR_CSO_01");
+			string jump = Click(0, -30) + Jump(clicks);
+			Assert.Equal(clicks.Count(c => c > 0), Fence("EUR_CSO_01", 1).NbSuccess());
+			Assert.Contains(missed ? "Menu\n004\n" : "Menu\n000\n", Last(jump));
+			Assert.Equal(!missed, jump.Contains("sound: sfxJump1"));
+		}
+	}
+
+	[Fact]
+	public void AHorseHeadingWithin40DegreesOfTheFenceJumpsUpTo90ItRefusesBeyondItPassesBy()
+	{
+		foreach (var (angle, state) in new[] { (35f, "approach"), (45f, "refused"), (100f, "") })
+		{
+			Start("EUR_CSO_01");
+			Vector3 dir = Quaternion.Euler(0, angle, 0) * Vector3.forward, start = new Vector3(0, 0, -62) - dir * 8;
+			Horse.transform.position = start;
+			Move.SetHeading2D(dir);
+			Move.SetNewTarget(start + dir * 16, false);
+			string show = "";
+			for (int i = 0; i < 100 && State(show) == "" && Vector3.Distance(Horse.transform.position, start) < 14; i++)
+				show = player.Run("wait 0.1") + player.Run("show");
+			Assert.Equal(state, State(show));
+			Assert.Equal(state == "refused" ? 1 : 0, Fence("EUR_CSO_01", 1).GetNbRefusals());
+		}
+	}
+}
