@@ -1,52 +1,23 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Choosing a mission from the hub: the setting page, the list of missions, and the start of the chosen one.
 [Collection("Engine")]
-public class ChoixTests : IDisposable
+public class ChoixTests : PlayerTest
 {
-	readonly Player player = new Player();
-	string folder;
-
-	public void Dispose()
-	{
-		Directory.Delete(folder, true);
-	}
-
 	// A saved profile that has won every main mission before the chapter, then changed by tweak, booted to the hub.
 	void Hub(int chapter, int nurteringCounter = 0, Action<Profile> tweak = null)
 	{
-		folder = Directory.CreateTempSubdirectory("choixtests").FullName;
-		UsePrefs();
-		Profile p = Profile.CreateDefault();
-		p.name = "Anna";
-		foreach (Mission m in MissionsManager.instance.Missions.Where(m => m.Chapter < chapter && !m.HiddenObjective))
+		Save("Anna", chapter, p =>
 		{
-			p.SetMissionResult(new Profile.MissionInfo { CONSTANT = m.CONSTANT, medal = MissionScript.Medal.Bronze });
-		}
-		p.nurteringCounter = nurteringCounter;
-		if (tweak != null) tweak(p);
-		ProfilesManager.instance.AddNewProfile(p);
-		ProfilesManager.instance.Save();
-		UsePrefs();
-		player.Start("Scene_SplashScreen");
-		Run("wait 5", "click Play");
-		for (int i = 0; i < 10 && Player.Screen().Contains("[OK]"); i++) Run("click OK");
-	}
-
-	void UsePrefs()
-	{
-		PlayerPrefs.folder = folder;
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
-
-	string Run(params string[] commands)
-	{
-		return string.Concat(commands.Select(player.Run));
+			p.nurteringCounter = nurteringCounter;
+			if (tweak != null) tweak(p);
+		});
+		Boot();
+		Run("click Play");
+		Dismiss();
 	}
 
 	string Page(string command)
@@ -60,8 +31,6 @@ public class ChoixTests : IDisposable
 	{
 		return string.Join(" ", Engine.lastRepaint.Where(r => r.image != null).Select(told).Where(t => t != null));
 	}
-
-	static Profile Current { get { return ProfilesManager.instance.GetCurrentProfile(); } }
 
 	[Fact]
 	public void EachButtonListsTheMissionsOfTheChapterForEachSetting()

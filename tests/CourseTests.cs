@@ -1,77 +1,18 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Endurance races, explorations, in-game tutorials and the scene's props, driven through the player as in MissionTests.
 [Collection("Engine")]
-public class CourseTests : IDisposable
+public class CourseTests : PlayerTest
 {
-	readonly Player player = new Player();
-	string folder;
-
-	public void Dispose() { Directory.Delete(folder, true); }
-
-	// As in MissionTests: a saved profile (made once, then reloaded from its folder), the mission made current, its scene
-	// started; with play, Start clicked.
-	string Start(string constant, bool play = true)
-	{
-		PlayerPrefs.folder = folder = folder ?? Directory.CreateTempSubdirectory("coursetests").FullName;
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		if (Current == null)
-		{
-			Profile p = Profile.CreateDefault();
-			p.name = "Anna";
-			p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
-			p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
-			ProfilesManager.instance.AddNewProfile(p);
-			ProfilesManager.instance.Save();
-		}
-		Mission mission = MissionsManager.instance.Missions[constant];
-		Current.SetCurrentMissions(mission, MissionsManager.instance.Missions.Where(m => m.HiddenObjective && m.SceneName == mission.SceneName).ToList());
-		return player.Start(mission.SceneName) + player.Run("wait 3") + (play ? player.Run("click Start") : "");
-	}
-
-	static Profile Current { get { return ProfilesManager.instance.GetCurrentProfile(); } }
-	static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
-	static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
-	static Vector2? ScreenOf(Vector3 world)
-	{
-		Camera c = Camera.main;
-		Vector3 d = c.transform.InverseTransformDirection(world - c.transform.position);
-		float h = Mathf.Tan(c.fieldOfView * 0.5f * Mathf.Deg2Rad);
-		Vector2 s = new Vector2((d.x / d.z / (h * c.aspect) + 1) * 512, 768 - (d.y / d.z / h + 1) * 384);
-		return d.z > 1 && s.x > 20 && s.x < 1004 && s.y > 80 && s.y < 740 ? s : (Vector2?)null;
-	}
-
-	string Click(Vector2 s) { return player.Run(string.Format("mouse {0:F0} {1:F0}", s.x, s.y)); }
-
-	// As in MissionTests, each wait bounded (a tutorial stops the horse where it is).
-	string RideTo(float x, float z)
-	{
-		string printed = "";
-		Vector3 target = new Vector3(x, 0, z);
-		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4 && !Move.MissionFinished(); i++)
-		{
-			Transform t = Horse.transform;
-			printed += Click(ScreenOf(target) ?? ScreenOf(t.position + t.forward * 4 + t.right * (Vector3.Dot(target - t.position, t.right) > 0 ? 3 : -3)).Value);
-			for (int w = 0; w < 60 && (Move.GetSpeed() > 0 || Move.GetFacingTarget() || !Horse.GetComponent<CameraPickScript>().enabled); w++) printed += player.Run("wait 0.5");
-			printed += player.Run("wait 7");
-		}
-		return printed;
-	}
 
 	string ContinueToTheMenu(string printed = "")
 	{
 		for (int i = 0; i < 6 && !printed.Contains("== Scene_MainMenu =="); i++) printed += player.Run("click Continue") + player.Run("wait 2");
 		return printed;
 	}
-
-	static string Last(string printed) { return printed.TrimEnd('\n').Split("\n\n").Last(); }
 
 	static string[] Images() { return Engine.lastRepaint.Where(r => r.kind == "Texture" && r.alpha > 0).Select(r => r.image).ToArray(); }
 
@@ -123,7 +64,7 @@ public class CourseTests : IDisposable
 		Assert.Contains("sound: medals1", RideTo(-70, -60));
 		ContinueToTheMenu(player.Run("key Escape") + player.Run("click Forfeit") + player.Run("click Yes"));
 
-		Start("EUR_CARTO_01", false);
+		Start("EUR_CARTO_01", false, sameProfile: true);
 		Assert.Equal(new[] { "EUR_HIDDEN_01_Place1" }, Current.GetObjectivePickedupObjects("EUR_HIDDEN_01"));
 		Assert.Equal(MissionScript.Medal.Bronze, Current.GetMissionResult("EUR_HIDDEN_01").medal);
 		Assert.Equal(new[] { "PersistantExplorationObject_Texture1" }, Images().Where(i => i.StartsWith("PersistantExplorationObject")));
@@ -156,7 +97,7 @@ public class CourseTests : IDisposable
 		Assert.DoesNotContain(text, Last(player.Run("click Continue")));
 		Assert.Contains("TUTO_MECANIQUE_REFUS", Current.tutoPassed);
 
-		Start("EUR_CSO_01");
+		Start("EUR_CSO_01", sameProfile: true);
 		Assert.Null(GameObject.Find("TUTO_MECANIQUE_REFUS"));
 		Assert.DoesNotContain(text, Refuse());
 		Assert.True(Move.GetRefusal());
@@ -204,7 +145,7 @@ public class CourseTests : IDisposable
 		}
 		Assert.Equal("None None None Bronze Silver Gold ", medals);
 
-		Start("EUR_COURSE_01");
+		Start("EUR_COURSE_01", sameProfile: true);
 		GameObject go = new GameObject("Tuto") { active = false };
 		TutorialScript tuto = go.AddComponent<TutorialScript>();
 		tuto.m_ActivatedBy = TutorialScript.TypeMessage.StartedCourse;

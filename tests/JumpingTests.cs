@@ -1,68 +1,16 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Jumps in show jumping and cross-country, driven through the player and followed on the "jump:" words of `show`.
 [Collection("Engine")]
-public class JumpingTests : IDisposable
+public class JumpingTests : PlayerTest
 {
-	readonly Player player = new Player();
-	string folder;
-
-	public void Dispose() { Directory.Delete(folder, true); }
-
-	// As in MissionTests: a saved profile, the mission made current, its scene started; then Start clicked.
-	string Start(string constant)
-	{
-		folder = folder ?? Directory.CreateTempSubdirectory("jumpingtests").FullName;
-		PlayerPrefs.folder = folder;
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Profile p = Profile.CreateDefault();
-		p.name = "Anna";
-		p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
-		p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
-		ProfilesManager.instance.AddNewProfile(p);
-		ProfilesManager.instance.Save();
-		Mission mission = MissionsManager.instance.Missions[constant];
-		p.SetCurrentMissions(mission, MissionsManager.instance.Missions.Where(m => m.HiddenObjective && m.SceneName == mission.SceneName).ToList());
-		return player.Start(mission.SceneName) + player.Run("wait 3") + player.Run("click Start");
-	}
-
-	static Profile.MissionInfo Result(string constant) { return ProfilesManager.instance.GetCurrentProfile().GetMissionResult(constant); }
-	static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
-	static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
+	static Profile.MissionInfo Result(string constant) { return Current.GetMissionResult(constant); }
 	static JumpableObjectScript Fence(string objective, int n) { return UnityEngine.Object.FindObjectsOfType(typeof(JumpableObjectScript)).Cast<JumpableObjectScript>().Single(f => f.name.StartsWith(objective + "_Fence" + n + "_")); }
 
-	static Vector2? ScreenOf(Vector3 world)
-	{
-		Camera c = Camera.main;
-		Vector3 d = c.transform.InverseTransformDirection(world - c.transform.position);
-		float h = Mathf.Tan(c.fieldOfView * 0.5f * Mathf.Deg2Rad);
-		Vector2 s = new Vector2((d.x / d.z / (h * c.aspect) + 1) * 512, 768 - (d.y / d.z / h + 1) * 384);
-		return d.z > 1 && s.x > 20 && s.x < 1004 && s.y > 80 && s.y < 740 ? s : (Vector2?)null;
-	}
-
-	string Click(Vector2 s) { return player.Run(string.Format("mouse {0:F0} {1:F0}", s.x, s.y)); }
 	string Click(float x, float z) { return Click(ScreenOf(new Vector3(x, 0, z)).Value); }
 
-	// As in MissionTests, without its pause at each stop: rides to a ground point, turning first while it is out of view.
-	string RideTo(float x, float z)
-	{
-		string printed = "";
-		Vector3 target = new Vector3(x, 0, z);
-		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4 && !Move.MissionFinished(); i++)
-		{
-			Transform t = Horse.transform;
-			printed += Click(ScreenOf(target) ?? ScreenOf(t.position + t.forward * 4 + t.right * (Vector3.Dot(target - t.position, t.right) > 0 ? 3 : -3)).Value);
-			while (Move.GetSpeed() > 0 || Move.GetFacingTarget() || !Horse.GetComponent<CameraPickScript>().enabled) printed += player.Run("wait 0.5");
-		}
-		return printed;
-	}
-
-	static string Last(string printed) { return printed.TrimEnd('\n').Split("\n\n").Last(); }
 	static string State(string show) { return show.Contains("; jump: ") ? show.Split("; jump: ")[1].Split('\n')[0] : ""; }
 
 	// Looks at `show` every 0.1 s until a jump is over, clicking once in each window listed (1-3; 0: a stray click as it
@@ -85,7 +33,7 @@ public class JumpingTests : IDisposable
 	// Rides at the fence at z from its left, some 50° off its axis, then waits until the horse is put past it.
 	string Refuse(float z)
 	{
-		string printed = RideTo(-8, z - 22) + RideTo(-8, z - 12) + Click(0, z - 6);
+		string printed = RideTo(-8, z - 22, pause: false) + RideTo(-8, z - 12, pause: false) + Click(0, z - 6);
 		for (int i = 0; i < 50 && !Move.GetRefusal(); i++) printed += player.Run("wait 0.1");
 		printed += player.Run("show") + player.Run("wait 1");
 		if (!Move.MissionFinished() && Last(printed).Contains("[Continue]")) printed += player.Run("click Continue");

@@ -1,85 +1,25 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The menu jobs, driven through the player from the splash screen, each on a PlayerPrefs folder of its own.
 [Collection("Engine")]
-public class MenuTests : IDisposable
+public class MenuTests : PlayerTest
 {
-	readonly Player player = new Player();
-	readonly List<string> folders = new List<string>();
-
-	public void Dispose()
-	{
-		foreach (string folder in folders)
-		{
-			Directory.Delete(folder, true);
-		}
-	}
-
-	// Profiles are loaded once per process: a start on a prefs folder forgets the loaded ones.
-	void UsePrefs(string folder)
-	{
-		PlayerPrefs.folder = folder;
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
-
-	string NewFolder()
-	{
-		string folder = Directory.CreateTempSubdirectory("menutests").FullName;
-		folders.Add(folder);
-		return folder;
-	}
-
 	// Saved profiles, each with its default horse, the last one current; a profile named "*2" has won chapter 1.
-	string Saved(params string[] names)
+	static void Saved(params string[] names)
 	{
-		UsePrefs(NewFolder());
 		foreach (string name in names)
 		{
-			Profile p = Profile.CreateDefault();
-			p.name = name;
-			p.GetCurrentHorse().name = name + "Horse";
-			if (name.EndsWith("2"))
-			{
-				foreach (Mission m in MissionsManager.instance.Missions.Where(m => m.Chapter == 1 && !m.HiddenObjective))
-				{
-					p.SetMissionResult(new Profile.MissionInfo { CONSTANT = m.CONSTANT, medal = MissionScript.Medal.Bronze });
-				}
-			}
-			ProfilesManager.instance.AddNewProfile(p);
+			Save(name, name.EndsWith("2") ? 2 : 1, p => p.GetCurrentHorse().name = name + "Horse");
 		}
-		ProfilesManager.instance.Save();
-		return PlayerPrefs.folder;
 	}
-
-	string Boot(string folder)
-	{
-		UsePrefs(folder);
-		return player.Start("Scene_SplashScreen") + player.Run("wait 5");
-	}
-
-	string Run(params string[] commands)
-	{
-		return string.Concat(commands.Select(player.Run));
-	}
-
-	static string Last(string printed)
-	{
-		string[] screens = printed.TrimEnd('\n').Split("\n\n");
-		return screens[screens.Length - 1];
-	}
-
-	static Profile Current { get { return ProfilesManager.instance.GetCurrentProfile(); } }
 
 	[Fact]
 	public void FirstStartAsksForANameAndValidatesOnlyAName()
 	{
-		string shown = Boot(NewFolder());
+		string shown = Boot();
 		Assert.Contains("== Scene_MainMenu ==", shown);
 		Assert.Contains("Type your name, then press OK", shown);
 		Assert.Contains("{Rider}", Run("click OK"));
@@ -94,14 +34,14 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void HorseCreationSavesTheProfileAndOpensTheHub()
 	{
-		Boot(NewFolder());
+		Boot();
 		Run("click OK", "type Alice", "click OK", "click OK");
 		Assert.Contains("click: no \"Unicorn\"", Run("click Unicorn"));
 		Run("click Mustang", "click Coat", "click Bay", "click Face marking", "click Star", "click Gender", "click Stallion");
 		Run("click Socks", "click Four socks", "click Temperament", "click Hardy", "type Storm");
 		Assert.Contains("The stud farm", Run("click OK"));
 		Assert.Contains("Mustang/HorseBody_Mesh (Coat_Bai_Body + Sock_Balzanes4), Mustang/HorseHead_Mesh (Coat_Bai_Body + Stripe_Etoile)", Run("show"));
-		UsePrefs(PlayerPrefs.folder);
+		Reloaded();
 		HorseProfile horse = Current.GetCurrentHorse();
 		Assert.Equal("Alice", Current.name);
 		Assert.Equal(new object[] { "Storm", "Mustang", "Bai", "Etoile", "Balzanes4", 1 }, new object[] { horse.name, horse.race, horse.robe, horse.stripe, horse.sock, horse.sexe });
@@ -111,7 +51,8 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void TitlePageOpensEachPageAndQuitsOnlyWhenConfirmed()
 	{
-		Assert.EndsWith("\n[Profiles]\n[Play]\n[Credits]\n[Quit]\n\n", Boot(Saved("Alice")));
+		Saved("Alice");
+		Assert.EndsWith("\n[Profiles]\n[Play]\n[Credits]\n[Quit]\n\n", Boot());
 		Assert.Contains("The stud farm", Run("click Play"));
 		Run("click OK", "click OK", "click OK", "click OK", "click Back");
 		Assert.Contains("[Alice / Horse: AliceHorse", Run("click Profiles"));
@@ -126,7 +67,8 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void ProfilesPageSwitchesDeletesAfterConfirmationAndCreates()
 	{
-		Boot(Saved("Alice", "Bob"));
+		Saved("Alice", "Bob");
+		Boot();
 		Run("click Profiles", "click Alice");
 		Assert.Equal("Alice", Current.name);
 		Run("click OK", "click OK", "click OK", "click OK", "click Back", "click Profiles", "click Delete");
@@ -136,14 +78,15 @@ public class MenuTests : IDisposable
 		Assert.DoesNotContain("[Bob", Run("click Yes"));
 		Run("click New profile", "click OK", "type Carol", "click OK", "click OK", "type Comet");
 		Assert.Contains("Welcome to the stud farm, Carol! You and Comet", Run("click OK"));
-		UsePrefs(PlayerPrefs.folder);
+		Reloaded();
 		Assert.Equal(new[] { "Alice", "Carol" }, ProfilesManager.instance.profiles.Where(p => p.Exists()).Select(p => p.name));
 	}
 
 	[Fact]
 	public void HubShowsEachTutorialOnceInTurn()
 	{
-		Boot(Saved("Alice"));
+		Saved("Alice");
+		Boot();
 		Assert.Contains("Welcome to the stud farm, Alice!", Last(Run("click Play")));
 		Assert.Contains("explore the estate", Last(Run("click OK")));
 		Assert.Contains("Win medals", Last(Run("click OK")));
@@ -156,7 +99,8 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void CreditsShowTheTextAndGoBack()
 	{
-		Boot(Saved("Alice"));
+		Saved("Alice");
+		Boot();
 		Assert.Contains("Thank you for playing!", Run("click Credits"));
 		Assert.Contains("[Play]", Run("click Back"));
 	}
@@ -164,7 +108,8 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void DebugConsoleRunsEachCommand()
 	{
-		Boot(Saved("Alice"));
+		Saved("Alice");
+		Boot();
 		Assert.Contains("{type help or your cmd}", Run("key Escape"));
 		Func<string, string> command = c => Last(Run("type " + c, "key Return"));
 		Assert.Contains("caracspeed x / caracjump x", command("help"));
@@ -187,10 +132,10 @@ public class MenuTests : IDisposable
 	[Fact]
 	public void RestartBringsBackProfileHorseAndChapter()
 	{
-		string folder = Saved("Alice2");
-		Boot(folder);
+		Saved("Alice2");
+		Boot();
 		Run("click Play", "click OK", "click OK", "quit");
-		Boot(folder);
+		Boot();
 		Assert.Equal(2, Current.GetCurrentChapter());
 		Assert.Contains("[Alice2 / Horse: Alice2Horse", Run("click Profiles"));
 		string hub = Run("click Alice2", "show");

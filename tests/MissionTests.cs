@@ -1,81 +1,11 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The mission jobs, driven through the player from a mission scene, each with a saved profile in a PlayerPrefs folder of its own.
 [Collection("Engine")]
-public class MissionTests : IDisposable
+public class MissionTests : PlayerTest
 {
-	readonly Player player = new Player();
-	string folder;
-
-	public void Dispose()
-	{
-		Directory.Delete(folder, true);
-	}
-
-	// A saved profile whose horse has the first speed preset, the mission made current as the hub does, its scene started.
-	string Start(string constant)
-	{
-		folder = Directory.CreateTempSubdirectory("missiontests").FullName;
-		PlayerPrefs.folder = folder;
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Profile p = Profile.CreateDefault();
-		p.name = "Anna";
-		p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
-		p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
-		ProfilesManager.instance.AddNewProfile(p);
-		ProfilesManager.instance.Save();
-		Mission mission = MissionsManager.instance.Missions[constant];
-		p.SetCurrentMissions(mission, MissionsManager.instance.Missions.Where(m => m.HiddenObjective && m.SceneName == mission.SceneName).ToList());
-		return player.Start(mission.SceneName) + player.Run("wait 3");
-	}
-
-	static Profile Current { get { return ProfilesManager.instance.GetCurrentProfile(); } }
-	static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
-	static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
-
-	// Where a ground point is on the screen (GUI coordinates), through the main camera; null when out of view.
-	static Vector2? ScreenOf(Vector3 world)
-	{
-		Camera c = Camera.main;
-		Vector3 d = c.transform.InverseTransformDirection(world - c.transform.position);
-		float h = Mathf.Tan(c.fieldOfView * 0.5f * Mathf.Deg2Rad);
-		Vector2 s = new Vector2((d.x / d.z / (h * c.aspect) + 1) * 512, 768 - (d.y / d.z / h + 1) * 384);
-		return d.z > 1 && s.x > 20 && s.x < 1004 && s.y > 80 && s.y < 740 ? s : (Vector2?)null;
-	}
-
-	string Click(Vector2 s)
-	{
-		return player.Run(string.Format("mouse {0:F0} {1:F0}", s.x, s.y));
-	}
-
-	// Rides to a ground point by clicking it, turning first (a click to the side, ahead) while it is out of view.
-	string RideTo(float x, float z)
-	{
-		string printed = "";
-		Vector3 target = new Vector3(x, 0, z);
-		for (int i = 0; i < 30 && Vector3.Distance(Horse.transform.position, target) > 4 && !Move.MissionFinished(); i++)
-		{
-			Vector2? s = ScreenOf(target);
-			Transform t = Horse.transform;
-			float side = Vector3.Dot(target - t.position, t.right) > 0 ? 3 : -3;
-			printed += Click(s ?? ScreenOf(t.position + t.forward * 4 + t.right * side).Value);
-			while (Move.GetSpeed() > 0 || Move.GetFacingTarget() || !Horse.GetComponent<CameraPickScript>().enabled) printed += player.Run("wait 0.5");
-			printed += player.Run("wait 7");
-		}
-		return printed;
-	}
-
-	static string Last(string printed)
-	{
-		string[] screens = printed.TrimEnd('\n').Split("\n\n");
-		return screens[screens.Length - 1];
-	}
-
 	// A ground point ahead of the horse (and to its right), where the screen shows it.
 	static Vector2 Ahead(float forward, float right = 0)
 	{
@@ -86,7 +16,7 @@ public class MissionTests : IDisposable
 	[Fact]
 	public void TheStartScreenBriefsThenStartLetsThePlayerRide()
 	{
-		string start = Last(Start("EUR_CSO_01"));
+		string start = Last(Start("EUR_CSO_01", false));
 		Assert.Contains("First jumping round: jump every fence in order", start);
 		Assert.Contains("[Start]", start);
 		Assert.Contains("1\nJulie\n000\n2\nSophie\n004", start);
@@ -104,7 +34,6 @@ public class MissionTests : IDisposable
 	public void TheHorseGoesWhereTheGroundIsClickedWalkingTrottingOrGalloping()
 	{
 		Start("EUR_CARTO_01");
-		player.Run("click Start");
 		Assert.Contains("sound: wrongWay", Click(ScreenOf(new Vector3(-20, 0, -47)).Value));
 		Assert.Equal(new Vector3(0, 0, -80), Horse.transform.position);
 		string walk = Click(Ahead(8)) + player.Run("wait 1") + player.Run("show");
@@ -125,7 +54,6 @@ public class MissionTests : IDisposable
 	public void PassingACheckpointFliesTheCameraToItAndNamesThePlace()
 	{
 		Start("EUR_CARTO_01");
-		player.Run("click Start");
 		CheckPointScript place = GameObject.Find("EUR_CARTO_01_Place1").GetComponent<CheckPointScript>();
 		string printed = Click(Ahead(40));
 		for (int i = 0; i < 40 && !printed.Contains("The fountain"); i++) printed += player.Run("wait 0.5");
@@ -140,7 +68,6 @@ public class MissionTests : IDisposable
 	public void EscapeOpensTheMenuToResumeRestartOrForfeit()
 	{
 		Start("EUR_CROSS_01");
-		player.Run("click Start");
 		string menu = Last(player.Run("key Escape"));
 		Assert.Equal(new[] { "[Resume]", "[Objectives]", "[Restart]", "[Forfeit]", "[Quit the game]" }, menu.Split('\n').Where(l => l.StartsWith("[")).ToArray());
 		Assert.DoesNotContain("[Resume]", Last(player.Run("click Resume")));
@@ -164,7 +91,6 @@ public class MissionTests : IDisposable
 	public void AnEnduranceRaceEndsWithMedalMoneyGainAndGearSavedThenTheMenu()
 	{
 		Start("EUR_COURSE_01");
-		player.Run("click Start");
 		string ride = RideTo(0, -40) + RideTo(40, 0) + RideTo(0, 40);
 		Assert.Contains("sound: jingles1", ride);
 		Assert.Contains("sound: medals1", ride);
@@ -179,8 +105,7 @@ public class MissionTests : IDisposable
 		Assert.Contains("== Scene_Loading ==\n", back);
 		Assert.Contains("== Scene_MainMenu ==\n", back);
 
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Profile saved = Current;
+		Profile saved = Reloaded();
 		Assert.Equal(MissionScript.Medal.Gold, saved.GetMissionResult("EUR_COURSE_01").medal);
 		Assert.Equal(70, saved.money);
 		Assert.Equal(3, saved.GetCurrentHorse().caracs[(int)HorseCarac.Endurance]);

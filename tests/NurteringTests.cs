@@ -1,59 +1,16 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // The grooming jobs, driven through the player, each on a PlayerPrefs folder of its own.
 [Collection("Engine")]
-public class NurteringTests : IDisposable
+public class NurteringTests : PlayerTest
 {
-	readonly Player player = new Player();
-	string folder;
-
-	public void Dispose()
-	{
-		Directory.Delete(folder, true);
-	}
-
 	// A profile that has won every mission before the chapter; its grooming counter is full, as for a new profile.
-	void Prepare(int chapter)
+	static void Prepare(int chapter)
 	{
-		folder = Directory.CreateTempSubdirectory("nurteringtests").FullName;
-		Reload();
-		Profile p = Profile.CreateDefault();
-		p.name = "Anna";
-		foreach (Mission m in MissionsManager.instance.Missions.Where(m => m.Chapter < chapter))
-		{
-			p.SetMissionResult(new Profile.MissionInfo { CONSTANT = m.CONSTANT, medal = MissionScript.Medal.Bronze });
-		}
-		ProfilesManager.instance.AddNewProfile(p);
-		ProfilesManager.instance.Save();
-	}
-
-	void Reload()
-	{
-		PlayerPrefs.folder = folder;
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
-
-	string Run(params string[] commands)
-	{
-		return string.Concat(commands.Select(player.Run));
-	}
-
-	// Closes the dialogs of the menu.
-	string Dismiss()
-	{
-		string printed = "";
-		for (int i = 0; i < 10 && Player.Screen().Contains("[OK]"); i++)
-		{
-			printed += Run("click OK");
-		}
-		return printed;
+		Save("Anna", chapter, hiddenToo: true);
 	}
 
 	// From the end of the intro, brushes the body row by row, then the head, showing the progress after each row.
@@ -133,7 +90,7 @@ public class NurteringTests : IDisposable
 		Dismiss();
 		Assert.Contains("== Scene_Nurtering ==", Run("click nurturing", "click OK", "wait 1"));
 		Assert.Contains("== Scene_MainMenu ==", Brush() + Run("wait 8"));
-		Reload();
+		Reloaded();
 		Assert.Equal(0, ProfilesManager.instance.GetCurrentProfile().nurteringCounter);
 		Assert.False(ProfilesManager.instance.GetCurrentProfile().MustDoNurtering());
 		Dismiss();

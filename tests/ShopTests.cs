@@ -1,74 +1,27 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The shop, the rider's locker, the stable and the trophies, driven through the player from a saved profile.
 [Collection("Engine")]
-public class ShopTests : IDisposable
+public class ShopTests : PlayerTest
 {
-	readonly Player player = new Player();
-	readonly List<string> folders = new List<string>();
-
-	public void Dispose()
-	{
-		foreach (string folder in folders)
-		{
-			Directory.Delete(folder, true);
-		}
-	}
-
-	// Profiles are loaded once per process: this forgets the loaded ones.
-	static Profile Reloaded()
-	{
-		typeof(ProfilesManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		return ProfilesManager.instance.GetCurrentProfile();
-	}
-
 	// Saves a profile "Alice" in the given chapter (the main missions before it won with bronze), with its money,
 	// then changed by prepare; starts the game on it and opens the hub.
 	string Hub(int chapter, int money, Action<Profile> prepare = null)
 	{
-		folders.Add(Directory.CreateTempSubdirectory("shoptests").FullName);
-		PlayerPrefs.folder = folders.Last();
-		Reloaded();
-		Profile p = Profile.CreateDefault();
-		p.name = "Alice";
-		p.GetCurrentHorse().name = "Storm";
-		p.money = money;
-		foreach (Mission m in MissionsManager.instance.Missions.Where(m => m.Chapter < chapter && !m.HiddenObjective))
+		Save("Alice", chapter, p =>
 		{
-			p.missionInfoContainer.Add(new Profile.MissionInfo { CONSTANT = m.CONSTANT, medal = MissionScript.Medal.Bronze });
-		}
-		if (prepare != null)
-		{
-			prepare(p);
-		}
-		ProfilesManager.instance.AddNewProfile(p);
-		ProfilesManager.instance.Save();
-		Reloaded();
-		player.Start("Scene_SplashScreen");
-		player.Run("wait 5");
+			p.GetCurrentHorse().name = "Storm";
+			p.money = money;
+			if (prepare != null)
+			{
+				prepare(p);
+			}
+		});
+		Boot();
 		return Open("Play");
-	}
-
-	// Clicks a button, then reads the tutorials it brings.
-	string Open(string button)
-	{
-		player.Run("click " + button);
-		for (int i = 0; i < 10 && Engine.lastRepaint.Any(r => r.window == 3 && r.text == "OK"); i++)
-		{
-			player.Run("click OK");
-		}
-		return player.Run("show");
-	}
-
-	string Run(params string[] commands)
-	{
-		return string.Concat(commands.Select(player.Run));
 	}
 
 	static string MedalAt(float x, float y)
