@@ -1,6 +1,6 @@
 using Xunit;
 
-// The player-driven tests share the engine's statics: they run one at a time.
+// The tests share the engine's and the game's statics: they run one at a time.
 [CollectionDefinition("Engine", DisableParallelization = true)]
 public class EngineCollection
 {

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class ProfileTests
 {
 	static Profile NewProfile(int start, int max)
