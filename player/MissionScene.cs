@@ -14,9 +14,10 @@
 //   (-70, -60), (-75, 70), (75, 75). A place to explore has a child camera: when the horse gets there the main camera
 //   flies to it and the place's name (LocalString PLACE_n, PLACE_HIDDEN_n) shows; a race's checkpoints have none.
 // Also: the sound objects (BgMusic, BgMusicAlt, AmbiantSounds, MoveAudioSource, Breath), the medals under the camera,
-// props (see Scenery), the tutorials shown when the horse runs out of stamina and at its first refusal (see Tutorials).
+// props (see Scenery), the tutorials of the mission's start, its kind, the speed, stamina run out and the first refusal
+// (see Tutorials).
 // Every mission of the scene is built; the horse's Awake tells the objectives which one is played (ControlMission), and
-// the others remove themselves. Without a current mission of this scene, the scene's first main mission is made current.
+// the others remove themselves. The current mission is set before: by the menus, or by Program's mission argument.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -41,9 +42,6 @@ public static class MissionScene
         List<Mission> missions = new List<Mission>(), hidden = new List<Mission>();
         foreach (Mission m in MissionsManager.instance.Missions)
             if (m.SceneName == sceneName) (m.HiddenObjective ? hidden : missions).Add(m);
-        Profile profile = ProfilesManager.instance.GetCurrentProfile();
-        if (profile != null && (profile.GetCurrentMission() == null || profile.GetCurrentMission().SceneName != sceneName))
-            profile.SetCurrentMissions(missions[0], hidden);
         bool usa = sceneName.Contains("USA");
         Player.onShow = View;
 
@@ -253,10 +251,12 @@ public static class MissionScene
         return source;
     }
 
-    // ---- tutorials: one a message, named after its text, shown once a profile ----
+    // ---- tutorials: one a message, named after its text, shown once a profile; the speed one is armed by the end of the
+    // moving one and shown 30 m further ----
     static void Tutorials()
     {
-        foreach (string t in new[] { "EnduranceDepleted:ENDURANCE", "JumpingRefusal:REFUS" })
+        foreach (string t in new[] { "EnduranceDepleted:ENDURANCE", "JumpingRefusal:REFUS", "StartedMission:DEPLACEMENT", "CoveredDistance:VITESSE",
+            "StartedExploration:EXPLORATION", "StartedCourse:COURSE", "StartedCross:CROSS", "StartedCSO:SAUT" })
         {
             string[] p = t.Split(':');
             TutorialScript tuto = new GameObject("TUTO_MECANIQUE_" + p[1]).AddComponent<TutorialScript>();
@@ -266,6 +266,10 @@ public static class MissionScene
             tuto.m_FlagguedTutorial = true;
             tuto.m_InvalidatedByFlag = tuto.name;
         }
+        TutorialScript speed = GameObject.Find("TUTO_MECANIQUE_VITESSE").GetComponent<TutorialScript>();
+        speed.m_ActivatedBy = TutorialScript.TypeMessage.FinishedTutorial;
+        speed.m_ActivatedByReference = GameObject.Find("TUTO_MECANIQUE_DEPLACEMENT");
+        speed.m_ReactToValue = 30f;
     }
 
     // ---- objectives ----

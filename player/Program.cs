@@ -2,7 +2,8 @@
 // one command a line from standard input (see Player.cs), printing what the game shows and plays. A mission's
 // CONSTANT after the scene's name makes it, with its scene's hidden missions, the current profile's missions.
 // Saved profiles (PlayerPrefs) live in the folder named by the environment variable PLAYER_PREFS_DIR,
-// by default the folder "saves" in the current directory. PLAYER_VERBOSE=1 also prints animation starts and warnings.
+// by default the folder "saves" in the current directory. PLAYER_VERBOSE=1 also prints animation starts and warnings;
+// PLAYER_DEBUG_BUILD=1 starts it as a development build (Debug.isDebugBuild: the debug console, the debug keys).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        Debug.isDebugBuild = Environment.GetEnvironmentVariable("PLAYER_DEBUG_BUILD") == "1";
         PlayerPrefs.folder = Environment.GetEnvironmentVariable("PLAYER_PREFS_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), "saves");
         Player player = new Player { verbose = Environment.GetEnvironmentVariable("PLAYER_VERBOSE") == "1" };
         Profile profile = ProfilesManager.instance.GetCurrentProfile();

@@ -25,6 +25,13 @@ public class GUIPageCredits : PageInterface
 		creditsText = new GUIContent(LocalizationManager.instance.GetString("CREDITS_DD"), "");
 	}
 	
+	public override void PageOpen()
+	{
+		base.PageOpen();
+		textHeight=GUI.skin.GetStyle("label").CalcHeight(creditsText, textWidth);
+		labelRect=new Rect((1024-textWidth)/2, 768, textWidth, textHeight);
+	}
+	
 	
 	// Update is called once per frame
 	public override PageInterface.PageResult PageUpdateIdle()

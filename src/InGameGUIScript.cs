@@ -2820,7 +2820,7 @@ public class InGameGUIScript : PageInterface
   
   /// <summary>
   /// Finds the index-th gear unlocked by the new medals and draws its icon. A gear counts when it
-  /// is not a default item, its Unlock_Mission equals the CONSTANT of the mission's stored result,
+  /// is not a default item, its Unlock_Mission equals the mission's CONSTANT,
   /// and its Unlock_Medal is above previousMedal and at most currentMedal. Example: previous Bronze
   /// and current Gold count only Silver and Gold unlocks. The first call for an index loads the
   /// icon from HorseAssets/ShopIcons and draws nothing; later calls draw it. group is a copy and is
@@ -2833,13 +2833,11 @@ public class InGameGUIScript : PageInterface
       GearManager.GearsCollection gears = GearManager.instance.Gears;
       if (mission != null)
       {
-        Profile.MissionInfo missionInfo = ProfilesManager.instance.GetCurrentProfile().GetMissionResult(mission.CONSTANT);
-        
         int i = 0;
         // i counts only the matching gears, and matches stop being considered once it reaches 6.
         foreach (Gear gear in gears)
         {
-          if (i < 6 && !ProfilesManager.instance.GetCurrentProfile().IsDefaultItem(gear.Id) && gear.Unlock_Mission == missionInfo.CONSTANT)
+          if (i < 6 && !ProfilesManager.instance.GetCurrentProfile().IsDefaultItem(gear.Id) && gear.Unlock_Mission == mission.CONSTANT)
           {
             if (gear.Unlock_Medal > previousMedal && gear.Unlock_Medal <= currentMedal)
             {

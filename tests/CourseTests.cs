@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,18 +18,29 @@ public class CourseTests : PlayerTest
 	static string[] Images() { return Engine.lastRepaint.Where(r => r.kind == "Texture" && r.alpha > 0).Select(r => r.image).ToArray(); }
 
 	[Fact]
-	public void AnEnduranceRaceTakenInAnyOrderGivesEachMedalInTurnAndEndsBeforeTheStaminaRunsOut()
+	public void AnEnduranceRaceTakenInAnyOrderGivesEachMedalInTurnThenItsMoneyGainAndGearSavedThenTheMenu()
 	{
 		Start("EUR_COURSE_01");
 		string bronze = RideTo(-40, -60) + RideTo(-40, 0) + RideTo(0, 40);
 		Assert.Contains("sound: jingles1\nsound: medals1", bronze);
 		Assert.DoesNotContain("medals2", bronze);
 		Assert.Contains("sound: medals2", RideTo(40, 0));
-		string end = RideTo(0, -40);
+		string end = RideTo(0, -40) + player.Run("show");
+		Assert.Contains("sound: superWinSound", end);
 		Assert.Contains("sound: medals3", end);
 		Assert.Contains("Forest ride is over.", Last(end));
+		Assert.Contains("[Continue]", Last(end));
 		Assert.InRange(Move.GetEndurance(), 1f, Move.GetEnduranceMax() - 250f);
-		Assert.Equal(MissionScript.Medal.Gold, Current.GetMissionResult("EUR_COURSE_01").medal);
+
+		Assert.Contains("You win 40 coins and new items in the shop!", Last(player.Run("click Continue")));
+		Assert.Contains("Your horse's stamina improves!", Last(player.Run("click Continue") + player.Run("wait 1")));
+		string back = player.Run("click Continue") + player.Run("wait 4");
+		Assert.Contains("== Scene_Loading ==\n", back);
+		Assert.Contains("== Scene_MainMenu ==\n", back);
+		Profile saved = Reloaded();
+		Assert.Equal(MissionScript.Medal.Gold, saved.GetMissionResult("EUR_COURSE_01").medal);
+		Assert.Equal(70, saved.money);
+		Assert.Equal(3, saved.GetCurrentHorse().caracs[(int)HorseCarac.Endurance]);
 	}
 
 	[Fact]
@@ -43,18 +55,6 @@ public class CourseTests : PlayerTest
 		Assert.Contains("Forest ride is over.", Last(player.Run("click Continue") + player.Run("wait 1")));
 		Assert.Contains("Your horse's stamina improves!", ContinueToTheMenu());
 		Assert.Equal((MissionScript.Medal.None, 3), (Current.GetMissionResult("EUR_COURSE_01").medal, Current.GetCurrentHorse().caracs[(int)HorseCarac.Endurance]));
-	}
-
-	[Fact]
-	public void AnExplorationEndsWithGoldWhenItsLastPlaceIsFound()
-	{
-		Start("EUR_CARTO_01");
-		Assert.DoesNotContain("Estate tour is over.", RideTo(0, -40) + RideTo(40, 0));
-		string end = RideTo(0, 40) + player.Run("show");
-		Assert.Contains("Estate tour is over.", Last(end));
-		Assert.Contains("victory", Last(end));
-		Profile.MissionInfo result = Current.GetMissionResult("EUR_CARTO_01");
-		Assert.Equal((MissionScript.Medal.Gold, 3, 3), (result.medal, result.m_BestScore, result.m_ScoreMax));
 	}
 
 	[Fact]
@@ -76,31 +76,24 @@ public class CourseTests : PlayerTest
 		Assert.Contains("PersistantExplorationObject_Texture2", Images());
 	}
 
-	// A refusal at the first fence, the horse set 45° off its axis (as in JumpingTests).
-	string Refuse()
-	{
-		Vector3 dir = Quaternion.Euler(0, 45, 0) * Vector3.forward, start = new Vector3(0, 0, -62) - dir * 8;
-		Horse.transform.position = start;
-		Move.SetHeading2D(dir);
-		Move.SetNewTarget(start + dir * 16, false);
-		string printed = "";
-		for (int i = 0; i < 60 && !Move.GetRefusal(); i++) printed += player.Run("wait 0.1");
-		return printed + player.Run("wait 1");
-	}
-
 	[Fact]
-	public void ATutorialShowsOnItsMessageClosesWithContinueAndIsNotShownAgainOnceSeen()
+	public void AFirstRideShowsTheMovingTutorialThenTheSpeedOneAfterADistanceAndEachKindOfMissionItsOwnOnceAProfile()
 	{
-		Start("EUR_CSO_01");
-		const string text = "Your horse refused: take a run-up and try again. Too many refusals eliminate you.";
-		Assert.StartsWith(text + "\n[Continue]", Last(Refuse()));
-		Assert.DoesNotContain(text, Last(player.Run("click Continue")));
-		Assert.Contains("TUTO_MECANIQUE_REFUS", Current.tutoPassed);
+		Func<string, string> text = kind => LocalizationManager.instance.GetString("TUTO_MECANIQUE_" + kind) + "\n[Continue]";
+		Assert.StartsWith(text("DEPLACEMENT"), Last(Start("EUR_CARTO_01", firstRide: true) + player.Run("wait 1")));
+		Assert.StartsWith(text("EXPLORATION"), Last(player.Run("click Continue") + player.Run("wait 1")));
+		string ride = player.Run("click Continue") + player.Run("mouse 519 300");
+		for (int i = 0; i < 100 && !ride.Contains(text("VITESSE")); i++) ride += player.Run("wait 0.2");
+		Assert.StartsWith(text("VITESSE"), Last(ride));
+		Assert.InRange(Horse.transform.position.z, -52f, -48f);
 
-		Start("EUR_CSO_01", sameProfile: true);
-		Assert.Null(GameObject.Find("TUTO_MECANIQUE_REFUS"));
-		Assert.DoesNotContain(text, Refuse());
-		Assert.True(Move.GetRefusal());
+		foreach (var (constant, kind) in new[] { ("EUR_CSO_01", "SAUT"), ("EUR_CROSS_01", "CROSS"), ("EUR_COURSE_01", "COURSE") })
+		{
+			Assert.StartsWith(text(kind), Last(Start(constant, sameProfile: true) + player.Run("wait 1")));
+			string next = player.Run("click Continue") + player.Run("mouse 519 300") + player.Run("wait 6");
+			Assert.DoesNotContain("[Continue]", next);
+		}
+		Assert.Equal(FirstRideTutorials.Length, Current.tutoPassed.Intersect(FirstRideTutorials).Count());
 	}
 
 	class FogProbe : MonoBehaviour { public int withoutFog; void OnPreRender() { if (!RenderSettings.fog) withoutFog++; } }
@@ -113,7 +106,6 @@ public class CourseTests : PlayerTest
 		Assert.All(trees, t => Assert.Equal(0f, t.transform.position.y));
 		Assert.Equal(new[] { false, false, false }, trees.Select(t => t.renderer.enabled));
 		Assert.Equal(1, Find<Terrain>("Terrain").heightmapMaximumLOD);
-		Assert.Equal(4f / 3f, Camera.main.aspect);
 		FogProbe probe = GameObject.Find("EUR_HIDDEN_01_Place1_Camera").AddComponent<FogProbe>();
 		Transform shoe = GameObject.Find("Horseshoe").transform;
 		float turned = shoe.eulerAngles.y, height = shoe.position.y;

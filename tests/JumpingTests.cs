@@ -90,6 +90,18 @@ public class JumpingTests : PlayerTest
 	}
 
 	[Fact]
+	public void ACrossCountryRoundWithoutMedalGoesThroughItsEndScreenToTheMenu()
+	{
+		Start("EUR_CROSS_01");
+		string round = Click(0, -60) + player.Run("wait 75") + Click(0, -40) + Jump() + Click(0, 0) + Jump() + Click(0, 40) + Jump() + Click(0, 80) + player.Run("wait 8");
+		Assert.Equal(MissionScript.Medal.None, Result("EUR_CROSS_01").medal);
+		for (int i = 0; i < 6 && !round.Contains("== Scene_MainMenu =="); i++) round += player.Run("click Continue") + player.Run("wait 2");
+		Assert.Contains("== Scene_MainMenu ==", round);
+		Assert.DoesNotContain("error:", round);
+		Assert.DoesNotContain("new items", round);
+	}
+
+	[Fact]
 	public void OnlyClicksInTheWindowsCountAndOneHitMissesUnlessAStrayClickCameWithIt()
 	{
 		foreach (var (clicks, missed) in new[] { (new int[0], true), (new[] { 2 }, true), (new[] { 0, 2 }, false), (new[] { 1, 3 }, false) })
@@ -103,20 +115,33 @@ public class JumpingTests : PlayerTest
 	}
 
 	[Fact]
-	public void AHorseHeadingWithin40DegreesOfTheFenceJumpsUpTo90ItRefusesBeyondItPassesBy()
+	public void AHorseHeadingWithin40DegreesOfTheFenceJumpsUpTo90ItRefusesWithItsTutorialShownOnceBeyondItPassesBy()
 	{
-		foreach (var (angle, state) in new[] { (35f, "approach"), (45f, "refused"), (100f, "") })
+		const string text = "Your horse refused: take a run-up and try again. Too many refusals eliminate you.";
+		foreach (var (angle, state, sameProfile) in new[] { (35f, "approach", false), (45f, "refused", false), (45f, "refused", true), (100f, "", false) })
 		{
-			Start("EUR_CSO_01");
+			Start("EUR_CSO_01", sameProfile: sameProfile);
+			Assert.Equal(sameProfile, GameObject.Find("TUTO_MECANIQUE_REFUS") == null);
 			Vector3 dir = Quaternion.Euler(0, angle, 0) * Vector3.forward, start = new Vector3(0, 0, -62) - dir * 8;
 			Horse.transform.position = start;
 			Move.SetHeading2D(dir);
 			Move.SetNewTarget(start + dir * 16, false);
-			string show = "";
+			string show = "", printed = "";
 			for (int i = 0; i < 100 && State(show) == "" && Vector3.Distance(Horse.transform.position, start) < 14; i++)
-				show = player.Run("wait 0.1") + player.Run("show");
+				printed += show = player.Run("wait 0.1") + player.Run("show");
 			Assert.Equal(state, State(show));
 			Assert.Equal(state == "refused" ? 1 : 0, Fence("EUR_CSO_01", 1).GetNbRefusals());
+			if (state != "refused")
+				continue;
+			printed += player.Run("wait 1");
+			if (sameProfile)
+			{
+				Assert.DoesNotContain(text, printed);
+				continue;
+			}
+			Assert.StartsWith(text + "\n[Continue]", Last(printed));
+			Assert.DoesNotContain(text, Last(player.Run("click Continue")));
+			Assert.Contains("TUTO_MECANIQUE_REFUS", Current.tutoPassed);
 		}
 	}
 }

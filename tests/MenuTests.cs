@@ -102,6 +102,11 @@ public class MenuTests : PlayerTest
 		Saved("Alice");
 		Boot();
 		Assert.Contains("Thank you for playing!", Run("click Credits"));
+		Func<Rect> text = () => Engine.lastRepaint.Single(r => r.text.Contains("Thank you")).rect;
+		Rect opened = text();
+		Assert.Equal((262f, 500f, 32f), (opened.x, opened.width, opened.height));
+		Run("wait 1");
+		Assert.InRange(opened.y - text().y, 24f, 26f);
 		Assert.Contains("[Play]", Run("click Back"));
 	}
 
@@ -110,6 +115,8 @@ public class MenuTests : PlayerTest
 	{
 		Saved("Alice");
 		Boot();
+		Assert.DoesNotContain("{type help or your cmd}", Run("key Escape"));
+		ProfilesManager.debugBuild = true;
 		Assert.Contains("{type help or your cmd}", Run("key Escape"));
 		Func<string, string> command = c => Last(Run("type " + c, "key Return"));
 		Assert.Contains("caracspeed x / caracjump x", command("help"));
@@ -127,6 +134,7 @@ public class MenuTests : PlayerTest
 		Assert.Equal(new[] { 3, 2, 1 }, new[] { Current.GetCurrentChapter(), Current.riderCarac, Current.nurteringCounter });
 		Assert.Equal(GearManager.instance.Gears.Count, Current.ownedItems.Count);
 		Assert.DoesNotContain("{type help", Run("key Escape"));
+		ProfilesManager.debugBuild = false;
 	}
 
 	[Fact]

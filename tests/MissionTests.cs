@@ -51,7 +51,7 @@ public class MissionTests : PlayerTest
 	}
 
 	[Fact]
-	public void PassingACheckpointFliesTheCameraToItAndNamesThePlace()
+	public void PassingACheckpointFliesTheCameraToItAndNamesThePlaceAndTheLastPlaceEndsTheExplorationWithGold()
 	{
 		Start("EUR_CARTO_01");
 		CheckPointScript place = GameObject.Find("EUR_CARTO_01_Place1").GetComponent<CheckPointScript>();
@@ -59,9 +59,16 @@ public class MissionTests : PlayerTest
 		for (int i = 0; i < 40 && !printed.Contains("The fountain"); i++) printed += player.Run("wait 0.5");
 		Assert.False(place.IsValidated());
 		Assert.NotEqual(new Vector3(0, 2, -85.5f), Camera.main.transform.position);
-		player.Run("wait 5");
+		printed += player.Run("wait 5");
 		Assert.True(place.IsValidated());
 		Assert.Empty(GameObject.Find("EUR_CARTO_01_Place1").GetComponentsInChildren(typeof(Camera)));
+
+		Assert.DoesNotContain("Estate tour is over.", printed + RideTo(40, 0));
+		string end = RideTo(0, 40) + player.Run("show");
+		Assert.Contains("Estate tour is over.", Last(end));
+		Assert.Contains("victory", Last(end));
+		Profile.MissionInfo result = Current.GetMissionResult("EUR_CARTO_01");
+		Assert.Equal((MissionScript.Medal.Gold, 3, 3), (result.medal, result.m_BestScore, result.m_ScoreMax));
 	}
 
 	[Fact]
@@ -85,29 +92,5 @@ public class MissionTests : PlayerTest
 		string end = player.Run("click Forfeit") + player.Run("click Yes") + player.Run("wait 2");
 		Assert.Contains("You forfeited the event.", end);
 		Assert.Contains("Anna\n-", Last(end));
-	}
-
-	[Fact]
-	public void AnEnduranceRaceEndsWithMedalMoneyGainAndGearSavedThenTheMenu()
-	{
-		Start("EUR_COURSE_01");
-		string ride = RideTo(0, -40) + RideTo(40, 0) + RideTo(0, 40);
-		Assert.Contains("sound: jingles1", ride);
-		Assert.Contains("sound: medals1", ride);
-		string end = ride + RideTo(-40, 0) + RideTo(-40, -60) + player.Run("show");
-		Assert.Contains("sound: superWinSound", end);
-		Assert.Contains("sound: medals3", end);
-		Assert.Contains("[Continue]", Last(end));
-
-		Assert.Contains("You win 40 coins and new items in the shop!", Last(player.Run("click Continue")));
-		Assert.Contains("Your horse's stamina improves!", Last(player.Run("click Continue") + player.Run("wait 1")));
-		string back = player.Run("click Continue") + player.Run("wait 4");
-		Assert.Contains("== Scene_Loading ==\n", back);
-		Assert.Contains("== Scene_MainMenu ==\n", back);
-
-		Profile saved = Reloaded();
-		Assert.Equal(MissionScript.Medal.Gold, saved.GetMissionResult("EUR_COURSE_01").medal);
-		Assert.Equal(70, saved.money);
-		Assert.Equal(3, saved.GetCurrentHorse().caracs[(int)HorseCarac.Endurance]);
 	}
 }

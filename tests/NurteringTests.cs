@@ -37,22 +37,6 @@ public class NurteringTests : PlayerTest
 	}
 
 	[Fact]
-	public void BrushingCleansTheHorseThenTheOutroGoesBackToTheMenu()
-	{
-		Prepare(3);
-		GUIPageChoixNurter.mode = Nurtering.Mode.Clean;
-		string printed = player.Start("Scene_Nurtering") + Run("show");
-		Assert.Contains("grooming: intro", printed);
-		printed = Brush() + Run("wait 8");
-		List<int> progress = Progress(printed);
-		Assert.True(progress.Count >= 3 && progress[0] > 0);
-		Assert.Equal(progress.OrderBy(p => p), progress);
-		Assert.Contains("sound: NurteringFinished", printed);
-		Assert.Contains("grooming: done", printed);
-		Assert.Contains("== Scene_MainMenu ==", printed);
-	}
-
-	[Fact]
 	public void FoamChosenOnTheGroomingPageIsRinsedOffFoamByFoam()
 	{
 		Prepare(6);
@@ -79,7 +63,7 @@ public class NurteringTests : PlayerTest
 	}
 
 	[Fact]
-	public void TheEndResetsTheGroomingCounterSoTheHubLetsTheHorseGoOut()
+	public void BrushingCleansTheHorseThenTheOutroGoesBackToTheMenuAndResetsTheGroomingCounterSoTheHorseCanGoOut()
 	{
 		Prepare(3);
 		string needsCare = LocalizationManager.instance.GetString("TUTO_BESOIN_SOINS");
@@ -88,8 +72,16 @@ public class NurteringTests : PlayerTest
 		Dismiss();
 		Assert.Contains(needsCare, Run("click stroll"));
 		Dismiss();
-		Assert.Contains("== Scene_Nurtering ==", Run("click nurturing", "click OK", "wait 1"));
-		Assert.Contains("== Scene_MainMenu ==", Brush() + Run("wait 8"));
+		string printed = Run("click nurturing", "click OK", "wait 1", "show");
+		Assert.Contains("== Scene_Nurtering ==", printed);
+		Assert.Contains("grooming: intro", printed);
+		printed = Brush() + Run("wait 8");
+		List<int> progress = Progress(printed);
+		Assert.True(progress.Count >= 3 && progress[0] > 0);
+		Assert.Equal(progress.OrderBy(p => p), progress);
+		Assert.Contains("sound: NurteringFinished", printed);
+		Assert.Contains("grooming: done", printed);
+		Assert.Contains("== Scene_MainMenu ==", printed);
 		Reloaded();
 		Assert.Equal(0, ProfilesManager.instance.GetCurrentProfile().nurteringCounter);
 		Assert.False(ProfilesManager.instance.GetCurrentProfile().MustDoNurtering());

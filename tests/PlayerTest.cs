@@ -85,9 +85,14 @@ public abstract class PlayerTest : IDisposable
 
 	// ---- in a mission scene ----
 
-	// A saved profile whose horse has the first speed preset (with sameProfile, the one saved before in the test), the
-	// mission made current as the hub does, with its scene's hidden missions, its scene started; with play, Start clicked.
-	protected string Start(string constant, bool play = true, bool sameProfile = false)
+	// The tutorials of a first ride: the mission's start, the speed, each kind of mission.
+	protected static readonly string[] FirstRideTutorials = { "TUTO_MECANIQUE_DEPLACEMENT", "TUTO_MECANIQUE_VITESSE", "TUTO_MECANIQUE_EXPLORATION",
+		"TUTO_MECANIQUE_COURSE", "TUTO_MECANIQUE_CROSS", "TUTO_MECANIQUE_SAUT" };
+
+	// A saved profile whose horse has the first speed preset and that has seen the first ride's tutorials unless
+	// firstRide (with sameProfile, the one saved before in the test), the mission made current as the hub does, with its
+	// scene's hidden missions, its scene started; with play, Start clicked.
+	protected string Start(string constant, bool play = true, bool sameProfile = false, bool firstRide = false)
 	{
 		Reloaded();
 		if (!sameProfile)
@@ -96,6 +101,10 @@ public abstract class PlayerTest : IDisposable
 			{
 				p.GetCurrentHorse().caracs = new[] { 3, 2, 1 };
 				p.GetCurrentHorse().caracsMax = new[] { 10, 8, 8 };
+				if (!firstRide)
+				{
+					p.tutoPassed.AddRange(FirstRideTutorials);
+				}
 			});
 		}
 		Mission mission = MissionsManager.instance.Missions[constant];

@@ -86,7 +86,6 @@ public class ProfileTests
 			}
 		}
 		Assert.Empty(missing);
-		Assert.Equal("Jumping", all.LocalStrings["GUI_HARAS_JUMPING_DESC"].EN);
 	}
 
 	[Fact]

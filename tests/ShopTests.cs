@@ -161,7 +161,9 @@ public class ShopTests : PlayerTest
 		Assert.DoesNotContain("[trophyTooltip]", Hub(4, 0));
 		float[][] corners = { new[] { 480f, 500f }, new[] { 680f, 500f }, new[] { 880f, 500f }, new[] { 880f, 290f } };
 		Assert.All(corners.Take(3), c => Assert.True(NewIconAt(c[0], c[1])));
+		ProfilesManager.debugBuild = true;
 		Run("key Escape", "type chapter 8", "key Return", "key Escape", "click Back");
+		ProfilesManager.debugBuild = false;
 		Assert.Contains("[trophyTooltip]", Open("Play"));
 		Assert.All(corners, c => Assert.True(NewIconAt(c[0], c[1])));
 		Open("shopTooltip");

@@ -130,7 +130,6 @@ namespace UnityEngine
         public void Stop() { foreach (AnimationState s in states) Stop(s); }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) Stop(s); }
 
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
         public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
         public void CrossFade(string animation, float fadeLength, PlayMode mode)
         {
@@ -140,7 +139,6 @@ namespace UnityEngine
             FadeTo(s, 1f, fadeLength);
         }
 
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
         public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
         public void Blend(string animation, float targetWeight, float fadeLength)
         {

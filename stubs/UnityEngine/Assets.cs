@@ -79,14 +79,11 @@ namespace UnityEngine
         }
         static void Set(string key, string type, string value) { Values[key] = type + value; Save(); }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { string v = Get(key, "i:"); return v != null ? int.Parse(v) : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, "s:") ?? defaultValue; }
         public static void SetInt(string key, int value) { Set(key, "i:", value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s:", value); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {

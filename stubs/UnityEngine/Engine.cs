@@ -98,7 +98,6 @@ namespace UnityEngine
         // ---- frame ----
         public static void Frame()
         {
-            Time.frameCount++;
             Time.time += Time.deltaTime;
             List<Event> events = ApplyInput();
 
@@ -359,8 +358,7 @@ namespace UnityEngine
                     case EventType.MouseUp: Input.SetButton(0, false); break;
                     case EventType.MouseDrag: if (!Input.GetMouseButton(0)) e = null; break;
                     case EventType.KeyDown:
-                        if (s.text != null) e.character = s.text.Length > 0 ? s.text[0] : '\0';
-                        else Input.SetKey(s.key, true);
+                        if (s.text == null) Input.SetKey(s.key, true);
                         break;
                     case EventType.KeyUp: Input.SetKey(s.key, false); break;
                 }
@@ -377,7 +375,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return 1f / 30f; } }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Application
@@ -398,7 +395,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
+        public static bool isDebugBuild;                    // false, as in a release player; the player may set it
         public static void Log(object message) { Engine.output.WriteLine("log: " + message); }
         public static void LogWarning(object message) { Engine.output.WriteLine("warning: " + message); }
         public static void LogError(object message) { Engine.output.WriteLine("error: " + message); }

@@ -29,7 +29,6 @@ namespace UnityEngine
         public EventType type;
         public Vector2 mousePosition;             // relative to the window being drawn
         public KeyCode keyCode;
-        public char character;
         internal Vector2 screen;                  // the point on the screen
         internal string typed;                    // text typed by the player (KeyDown)
 
@@ -75,6 +74,24 @@ namespace UnityEngine
             alignment = other.alignment;
         }
         static RectOffset Copy(RectOffset o) { return new RectOffset(o.left, o.right, o.top, o.bottom); }
+
+        // The text's lines, each broken before the word that would pass the width, times the line height (16 pixels, a
+        // character 8 pixels wide).
+        public float CalcHeight(GUIContent content, float width)
+        {
+            int lines = 0, perLine = Mathf.Max(1, (int)(width / 8f));
+            foreach (string paragraph in content.text.Split('\n'))
+            {
+                int used = -1;
+                lines++;
+                foreach (string word in paragraph.Split(' '))
+                {
+                    if (used > 0 && used + 1 + word.Length > perLine) { lines++; used = -1; }
+                    used += 1 + word.Length;
+                }
+            }
+            return lines * 16f;
+        }
     }
 
     // Answers for any style name (a plain style made on first use).

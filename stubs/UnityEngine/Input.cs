@@ -7,14 +7,13 @@ namespace UnityEngine
     {
         internal static Vector2 mouse = new Vector2(512, 384);  // GUI coordinates, top-left origin
         static bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         static bool reset;
 
         internal static void NewFrame()
         {
             down = new bool[3];
             up = new bool[3];
-            keysDown.Clear();
             keysUp.Clear();
             reset = false;
         }
@@ -25,8 +24,7 @@ namespace UnityEngine
         }
         internal static void SetKey(KeyCode key, bool state)
         {
-            if (state) { keys.Add(key); keysDown.Add(key); }
-            else { keys.Remove(key); keysUp.Add(key); }
+            if (!state) keysUp.Add(key);
         }
 
         // Unity's screen coordinates: y from the bottom.
@@ -34,8 +32,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return !reset && held[button]; }
         public static bool GetMouseButtonDown(int button) { return !reset && down[button]; }
         public static bool GetMouseButtonUp(int button) { return !reset && up[button]; }
-        public static bool GetKey(KeyCode key) { return !reset && keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return !reset && keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !reset && keysUp.Contains(key); }
         // All buttons and keys read as released for the rest of this frame.
         public static void ResetInputAxes() { reset = true; }

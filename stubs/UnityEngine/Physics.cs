@@ -1,14 +1,13 @@
-// Stand-in for the Unity engine: Physics (rays against the scene's colliders, trigger and collision messages), colliders, Rigidbody, CharacterController.
+// Stand-in for the Unity engine: Physics (rays against the scene's colliders, trigger and collision messages), colliders, Rigidbody.
 //
 // Rays: every enabled collider of an active object whose layer is in the mask (by default all but layer 2, Ignore Raycast)
 // computes its own hit (Collider.Raycast): a sphere, an oriented box, a mesh (hit.triangleIndex, barycentricCoordinate, and
 // textureCoord from the mesh's uv), the terrain's height field (textureCoord: the point over the terrain's size). As in Unity 3
 // triggers are hit too, and a ray starting inside a sphere or box does not hit it. RaycastAll gives the hits nearest first.
-// Messages (Engine.Frame calls Physics.Step before Update): a mover is a collider with a Rigidbody on its object or a parent,
-// or a CharacterController. When a mover's bounds begin to overlap another collider's (the terrain's: when its bottom gets to
+// Messages (Engine.Frame calls Physics.Step before Update): a mover is a collider with a Rigidbody on its object or a parent.
+// When a mover's bounds begin to overlap another collider's (the terrain's: when its bottom gets to
 // the ground), both objects get OnTriggerEnter(the other collider) if either is a trigger; else, if either has a Rigidbody
-// that is not kinematic, both get OnCollisionEnter(Collision), relativeVelocity from their moves. Only a Rigidbody that is not
-// kinematic and uses gravity moves by itself: it falls, and stops on the collider it hits.
+// that is not kinematic, both get OnCollisionEnter(Collision), relativeVelocity from their moves.
 using System;
 using System.Collections.Generic;
 
@@ -26,22 +25,16 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit hit; return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
         {
             RaycastHit[] hits = RaycastAll(new Ray(origin, direction), distance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
 
         public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(new Ray(origin, direction), Mathf.Infinity, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
@@ -76,11 +69,6 @@ namespace UnityEngine
             foreach (Collider c in all)
             {
                 Rigidbody body = c.attachedRigidbody;
-                if (body != null && !body.isKinematic && body.useGravity)
-                {
-                    body.velocity += gravity * dt;
-                    body.transform.position += body.velocity * dt;
-                }
                 Vector3 last, now = c.transform.position;
                 velocities[c] = body != null && !body.isKinematic ? body.velocity : lastPositions.TryGetValue(c, out last) ? (now - last) / dt : Vector3.zero;
                 lastPositions[c] = now;
@@ -134,7 +122,7 @@ namespace UnityEngine
             }
         }
 
-        internal bool IsMover { get { return attachedRigidbody != null || this is CharacterController; } }
+        internal bool IsMover { get { return attachedRigidbody != null; } }
         internal int GetInstanceOrder() { return Engine.components.IndexOf(this); }
 
         // World-space box around the collider.
@@ -344,16 +332,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool isKinematic, useGravity = true;
-        public float mass = 1f;
-    }
-
-    // A capsule standing on the object's position, as a box for overlaps and rays.
-    public class CharacterController : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-
-        public override Bounds bounds { get { return WorldBounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
     }
 
     public class Collision

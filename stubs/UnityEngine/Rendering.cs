@@ -23,9 +23,6 @@ namespace UnityEngine
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
         internal void SetPixelsInternal(Color[] colors) { pixels = colors; }
-        public Color GetPixel(int x, int y) { return Pixel(x, y); }
-        public void SetPixel(int x, int y, Color color) { pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)] = color; }
-        public void Apply() { }
 
         Color Pixel(int x, int y)
         {
@@ -193,18 +190,6 @@ namespace UnityEngine
         {
             get { return heights.GetLength(0); }
             set { heights = new float[value, value]; }
-        }
-
-        public float[,] GetHeights(int x, int y, int width, int height)
-        {
-            float[,] part = new float[height, width];
-            for (int j = 0; j < height; j++) for (int i = 0; i < width; i++) part[j, i] = heights[y + j, x + i];
-            return part;
-        }
-
-        public void SetHeights(int x, int y, float[,] values)
-        {
-            for (int j = 0; j < values.GetLength(0); j++) for (int i = 0; i < values.GetLength(1); i++) heights[y + j, x + i] = values[j, i];
         }
 
         // The height above the terrain's position at (x, z) over its size, each from 0 to 1 (bilinear).
