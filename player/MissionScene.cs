@@ -127,7 +127,7 @@ public static class MissionScene
         {
             GameObject rail = Prop("Barre" + i, new Vector3(0, 0.5f + 0.5f * i, 0), paddock);
             rail.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 10f);
-            rail.AddComponent<Rigidbody>().useGravity = false;
+            rail.AddComponent<Rigidbody>();
             rail.AddComponent<AudioSource>();
             Placeholders(rail.AddComponent<SoundCollisionScript>());
         }

@@ -9,12 +9,6 @@ public class CourseTests : PlayerTest
 {
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
-	string ContinueToTheMenu(string printed = "")
-	{
-		for (int i = 0; i < 6 && !printed.Contains("== Scene_MainMenu =="); i++) printed += player.Run("click Continue") + player.Run("wait 2");
-		return printed;
-	}
-
 	static string[] Images() { return Engine.lastRepaint.Where(r => r.kind == "Texture" && r.alpha > 0).Select(r => r.image).ToArray(); }
 
 	[Fact]

@@ -95,7 +95,7 @@ public class JumpingTests : PlayerTest
 		Start("EUR_CROSS_01");
 		string round = Click(0, -60) + player.Run("wait 75") + Click(0, -40) + Jump() + Click(0, 0) + Jump() + Click(0, 40) + Jump() + Click(0, 80) + player.Run("wait 8");
 		Assert.Equal(MissionScript.Medal.None, Result("EUR_CROSS_01").medal);
-		for (int i = 0; i < 6 && !round.Contains("== Scene_MainMenu =="); i++) round += player.Run("click Continue") + player.Run("wait 2");
+		round = ContinueToTheMenu(round);
 		Assert.Contains("== Scene_MainMenu ==", round);
 		Assert.DoesNotContain("error:", round);
 		Assert.DoesNotContain("new items", round);

@@ -112,6 +112,13 @@ public abstract class PlayerTest : IDisposable
 		return player.Start(mission.SceneName) + player.Run("wait 3") + (play ? player.Run("click Start") : "");
 	}
 
+	// Clicks Continue through the end screen until the main menu is back.
+	protected string ContinueToTheMenu(string printed = "")
+	{
+		for (int i = 0; i < 6 && !printed.Contains("== Scene_MainMenu =="); i++) printed += player.Run("click Continue") + player.Run("wait 2");
+		return printed;
+	}
+
 	protected static GameObject Horse { get { return GameObject.FindWithTag("Player"); } }
 	protected static MoveToPosScript Move { get { return Horse.GetComponent<MoveToPosScript>(); } }
 

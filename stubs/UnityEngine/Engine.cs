@@ -357,10 +357,7 @@ namespace UnityEngine
                     case EventType.MouseDown: Input.SetButton(0, true); break;
                     case EventType.MouseUp: Input.SetButton(0, false); break;
                     case EventType.MouseDrag: if (!Input.GetMouseButton(0)) e = null; break;
-                    case EventType.KeyDown:
-                        if (s.text == null) Input.SetKey(s.key, true);
-                        break;
-                    case EventType.KeyUp: Input.SetKey(s.key, false); break;
+                    case EventType.KeyUp: Input.KeyUp(s.key); break;
                 }
                 if (e != null) events.Add(e);
             }

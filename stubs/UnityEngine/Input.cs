@@ -22,10 +22,7 @@ namespace UnityEngine
             if (state) down[button] = true; else up[button] = true;
             held[button] = state;
         }
-        internal static void SetKey(KeyCode key, bool state)
-        {
-            if (!state) keysUp.Add(key);
-        }
+        internal static void KeyUp(KeyCode key) { keysUp.Add(key); }
 
         // Unity's screen coordinates: y from the bottom.
         public static Vector3 mousePosition { get { return new Vector3(mouse.x, Screen.height - mouse.y, 0); } }

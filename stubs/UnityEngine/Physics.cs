@@ -68,9 +68,8 @@ namespace UnityEngine
             Dictionary<Collider, Vector3> velocities = new Dictionary<Collider, Vector3>();
             foreach (Collider c in all)
             {
-                Rigidbody body = c.attachedRigidbody;
                 Vector3 last, now = c.transform.position;
-                velocities[c] = body != null && !body.isKinematic ? body.velocity : lastPositions.TryGetValue(c, out last) ? (now - last) / dt : Vector3.zero;
+                velocities[c] = lastPositions.TryGetValue(c, out last) ? (now - last) / dt : Vector3.zero;
                 lastPositions[c] = now;
             }
             HashSet<(Collider, Collider)> now2 = new HashSet<(Collider, Collider)>();
@@ -99,8 +98,6 @@ namespace UnityEngine
             if ((ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) return;
             Engine.Notify(a.gameObject, "OnCollisionEnter", new Collision { collider = b, relativeVelocity = relative });
             Engine.Notify(b.gameObject, "OnCollisionEnter", new Collision { collider = a, relativeVelocity = -relative });
-            if (ra != null && !ra.isKinematic) ra.velocity = Vector3.zero;
-            if (rb != null && !rb.isKinematic) rb.velocity = Vector3.zero;
         }
     }
 
@@ -330,8 +327,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
     }
 
     public class Collision
