@@ -16,6 +16,9 @@ public static class NurteringScene
 {
     const int HorseLayer = 8, FoamLayer = 9;
     const float Step = 0.2f;
+    // The horse's S_Conclusion clip is an asset: it stays loaded from one visit of the scene to the next, with the
+    // events added to it.
+    static readonly AnimationClip Conclusion = new AnimationClip { name = "S_Conclusion", length = 5.5f, wrapMode = WrapMode.Once };
 
     public static void Build()
     {
@@ -40,7 +43,7 @@ public static class NurteringScene
         Animation anim = horseStd.AddComponent<Animation>();
         anim.clip = new AnimationClip { name = "S_Idle", length = 2f, wrapMode = WrapMode.Loop };
         anim.AddClip(anim.clip, "S_Idle");
-        anim.AddClip(new AnimationClip { name = "S_Conclusion", length = 5.5f, wrapMode = WrapMode.Once }, "S_Conclusion");
+        anim.AddClip(Conclusion, "S_Conclusion");
         horseStd.AddComponent<HorseSoundCallbackGui>();
         Part("Body", horseStd, -1f, 0.8f, 11, 5);
         Part("Head", horseStd, 1.1f, 1.2f, 4, 5);

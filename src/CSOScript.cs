@@ -368,7 +368,8 @@ public class CSOScript : MissionScript
 			{
 				Color c =					pixels[j * alphaMapResolution + i];
 
-				c /=						c.r + c.g + c.b + c.a;
+				if (c.r + c.g + c.b + c.a > 0)
+					c /=					c.r + c.g + c.b + c.a;
 				
 				for (int k = 0; k < 4; ++k)
 					map[j, i, k] = c[k];

@@ -23,8 +23,8 @@ public class CameraLateralOffsetScript : MonoBehaviour
 	
 	void Start()
 	{	
-		m_InitialLateralOffset = m_LookingAtTarget.transform.localPosition.x;
-		if (m_InitialLateralOffset > 0)
+		m_InitialLateralOffset = -Mathf.Abs(m_LookingAtTarget.transform.localPosition.x);
+		if (m_LookingAtTarget.transform.localPosition.x > 0)
 			m_CurrentSign = 1.0f;
 		else
 			m_CurrentSign = -1.0f;

@@ -169,7 +169,7 @@ public class CameraPickScript : MonoBehaviour
 						m_TargetDestFeedback.transform.LookAt(m_TargetDestFeedback.transform.position*2.0f - transform.position);
 						m_TargetDestFeedback.transform.Rotate(270, 180, 0);
 
-						m_TargetDestFeedback.transform.Translate(m_TargetDestFeedback.transform.forward * -0.9f);
+						m_TargetDestFeedback.transform.Translate(Vector3.forward * -0.9f);
 
 						refChosenPointTransform = m_TargetDestFeedback.transform; 
 						m_MoveScript.RaycastBelow(ref refChosenPointTransform );

@@ -188,10 +188,6 @@ public class CrossScript : MissionScript
         
         
         // mission complete if reached last
-        if (m_CrossEnd.IsValidated())
-        {
-            return true;
-        }
         return lastValidated && m_CrossEnd.IsValidated();
     }
     

@@ -68,14 +68,17 @@ public class GearAssetsLoader : MonoBehaviour
         {
             if (gear.MaterialIndex == 0)
             {
-                Transform thisMesh = HierarchyHelpers.DeepSearch(transform, gear.MeshName);
-                if (thisMesh)
+                foreach (string meshName in gear.MeshName.Split(';'))
                 {
-                    thisMesh.gameObject.SetActiveRecursively(false);
-                }
-                else
-                {
-                    Debug.LogError("Mesh not found " + gear.MeshName + " " + gear.MaterialIndex);
+                    Transform thisMesh = HierarchyHelpers.DeepSearch(transform, meshName);
+                    if (thisMesh)
+                    {
+                        thisMesh.gameObject.SetActiveRecursively(false);
+                    }
+                    else
+                    {
+                        Debug.LogError("Mesh not found " + meshName + " " + gear.MaterialIndex);
+                    }
                 }
             }
         }
@@ -348,10 +351,13 @@ public class GearAssetsLoader : MonoBehaviour
         // Delete the previous mesh
         if (newGear.MaterialIndex == 0)
         {
-            Transform thisMesh = HierarchyHelpers.DeepSearch(transform, oldGear.MeshName);
-            if (thisMesh)
+            foreach (string meshName in oldGear.MeshName.Split(';'))
             {
-                thisMesh.gameObject.SetActiveRecursively(false);
+                Transform thisMesh = HierarchyHelpers.DeepSearch(transform, meshName);
+                if (thisMesh)
+                {
+                    thisMesh.gameObject.SetActiveRecursively(false);
+                }
             }
         }
 

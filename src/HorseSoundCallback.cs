@@ -214,11 +214,11 @@ public class HorseSoundCallback : MonoBehaviour
 				m_breathTiredTime =0.0f;
 			}
 
+			m_breathVol-=volDec;
 			if(m_breathVol < 0.0f)
 			{
 				m_breathVol = 0.0f;
 			}
-			m_breathVol-=volDec;
 			m_breathTiredIndex = 2;
 
 		}
@@ -335,9 +335,9 @@ public class HorseSoundCallback : MonoBehaviour
 		int idx = Random.Range(0, chosenClip.Length);
 		if (idx == m_previousStepNum)
 		{
-			if (idx + 1 < chosenClip.Length - 1)
+			if (idx + 1 < chosenClip.Length)
 				idx++;
-			else if (idx - 1 > 0)
+			else if (idx - 1 >= 0)
 				idx--;
 		}
 

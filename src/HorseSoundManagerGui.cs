@@ -7,7 +7,7 @@ using System;
 
 public class HorseSoundManagerGui : MonoBehaviour
 {
-	private bool m_eventInit = false;
+	private static bool m_eventInit = false;
 
 	public enum StepSoundType {
 		None,
@@ -29,8 +29,8 @@ public class HorseSoundManagerGui : MonoBehaviour
 
 	void Start()
 	{
-		// Events are added to the clip itself, so this flag keeps a second registration pass from
-		// doubling the cues.
+		// Events are added to the clip itself, which stays loaded, so this flag, shared by every
+		// instance, keeps a second registration pass from doubling the cues.
 		if (!m_eventInit) {
 			InitAnimationEvent(m_stepConclusionFrames, "S_Conclusion", "PlaySndStepConclusionListener");
 			InitAnimationEvent(m_whinnyConclusionFrames, "S_Conclusion", "PlaySndWhinnyConclusionListener");

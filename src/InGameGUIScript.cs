@@ -655,15 +655,15 @@ public class InGameGUIScript : PageInterface
 
   /// <summary>
   /// Pops the medal group, plays the matching clip through this object's AudioSource, records the
-  /// medal and triggers the matching feedback object. The sibling methods below differ only in
-  /// which group and which last-medal field they touch.
+  /// medal and triggers the matching feedback object where the scene has one. The sibling methods
+  /// below differ only in which group and which last-medal field they touch.
   /// </summary>
   public void ObtainBronzeMedal()
   {
     m_BronzeMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[0]);
     m_CurrentMissionLastMedal = MissionScript.Medal.Bronze;
-    m_MedalObject[0].Activate();
+    if (m_MedalObject[0]) m_MedalObject[0].Activate();
   }
 
   public void ObtainSilverMedal()
@@ -671,7 +671,7 @@ public class InGameGUIScript : PageInterface
     m_SilverMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[1]);
     m_CurrentMissionLastMedal = MissionScript.Medal.Silver;
-    m_MedalObject[1].Activate();
+    if (m_MedalObject[1]) m_MedalObject[1].Activate();
   }
 
   public void ObtainGoldMedal()
@@ -679,7 +679,7 @@ public class InGameGUIScript : PageInterface
     m_GoldMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[2]);
     m_CurrentMissionLastMedal = MissionScript.Medal.Gold;
-    m_MedalObject[2].Activate();
+    if (m_MedalObject[2]) m_MedalObject[2].Activate();
   }
 
   /// <summary>
@@ -691,7 +691,7 @@ public class InGameGUIScript : PageInterface
     m_PersistantPickingBronzeMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[0]);
     m_PersistantPickingLastMedal = MissionScript.Medal.Bronze;
-    m_MedalObject[0].Activate();
+    if (m_MedalObject[0]) m_MedalObject[0].Activate();
   }
 
   public void ObtainPersistantPickingSilverMedal()
@@ -699,7 +699,7 @@ public class InGameGUIScript : PageInterface
     m_PersistantPickingSilverMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[1]);
     m_PersistantPickingLastMedal = MissionScript.Medal.Silver;
-    m_MedalObject[1].Activate();
+    if (m_MedalObject[1]) m_MedalObject[1].Activate();
   }
 
   public void ObtainPersistantPickingGoldMedal()
@@ -707,7 +707,7 @@ public class InGameGUIScript : PageInterface
     m_PersistantPickingGoldMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[2]);
     m_PersistantPickingLastMedal = MissionScript.Medal.Gold;
-    m_MedalObject[2].Activate();
+    if (m_MedalObject[2]) m_MedalObject[2].Activate();
   }
 
   /// <summary>
@@ -718,7 +718,7 @@ public class InGameGUIScript : PageInterface
     m_PersistantExplorationBronzeMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[0]);
     m_PersistantExplorationLastMedal = MissionScript.Medal.Bronze;
-    m_MedalObject[0].Activate();
+    if (m_MedalObject[0]) m_MedalObject[0].Activate();
   }
 
   public void ObtainPersistantExplorationSilverMedal()
@@ -726,7 +726,7 @@ public class InGameGUIScript : PageInterface
     m_PersistantExplorationSilverMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[1]);
     m_PersistantExplorationLastMedal = MissionScript.Medal.Silver;
-    m_MedalObject[1].Activate();
+    if (m_MedalObject[1]) m_MedalObject[1].Activate();
   }
 
   public void ObtainPersistantExplorationGoldMedal()
@@ -734,7 +734,7 @@ public class InGameGUIScript : PageInterface
     m_PersistantExplorationGoldMedal.Activate(m_Timer);
     audio.PlayOneShot(medals[2]);
     m_PersistantExplorationLastMedal = MissionScript.Medal.Gold;
-    m_MedalObject[2].Activate();
+    if (m_MedalObject[2]) m_MedalObject[2].Activate();
   }
   
   /// <summary>
@@ -2609,7 +2609,7 @@ public class InGameGUIScript : PageInterface
       {
         m_NewPetaleOffset -= Time.deltaTime * 8.0f;
         
-        if (m_NewPetaleOffset == 0.0f)
+        if (m_NewPetaleOffset <= 0.0f)
           m_NewPetaleTimer = m_Timer;
       }
       else if (m_Timer - m_NewPetaleTimer > 1.0f)
@@ -2834,10 +2834,11 @@ public class InGameGUIScript : PageInterface
       if (mission != null)
       {
         int i = 0;
-        // i counts only the matching gears, and matches stop being considered once it reaches 6.
+        // i counts only the matching gears, and matches stop being considered once it reaches the
+        // size of the icon cache.
         foreach (Gear gear in gears)
         {
-          if (i < 6 && !ProfilesManager.instance.GetCurrentProfile().IsDefaultItem(gear.Id) && gear.Unlock_Mission == mission.CONSTANT)
+          if (i < unlockTex.Length && !ProfilesManager.instance.GetCurrentProfile().IsDefaultItem(gear.Id) && gear.Unlock_Mission == mission.CONSTANT)
           {
             if (gear.Unlock_Medal > previousMedal && gear.Unlock_Medal <= currentMedal)
             {

@@ -100,6 +100,7 @@ public class InGameMainScript : MonoBehaviour
 				case PageInterface.PageResult.Close:
             		m_CurrentPage.PageClose();
             		m_FormerPage = m_CurrentPage;
+            		m_CurrentPage = null;
             		break;
         	}	
 	    }
@@ -107,7 +108,7 @@ public class InGameMainScript : MonoBehaviour
 
 	private	void	Update()
 	{
-		if(Input.GetKeyUp(KeyCode.Escape))
+		if(Input.GetKeyUp(KeyCode.Escape) && m_CurrentPage is InGameGUIScript)
 			((InGameGUIScript)m_CurrentPage).ActivateInGameMenu();
 	}
 	

@@ -157,7 +157,7 @@ public class LocalizationManager
 		// Unknown key: keep the "not found" text.
 		catch (KeyNotFoundException) {}
 
-		string resFinal = string.Copy(res);
+		string resFinal = string.Copy(res ?? keyString + " string not found");
 		
 		//replacing value for place holders
 		foreach (KeyValuePair<string,string> placeHolder in m_PlaceHolders)

@@ -679,7 +679,7 @@ MoveToPosScript
 		
 		
 		// special case for target exactly behind us
-		if( m_FrameData.m_Speed == 0.0f && Vector3.Dot( dirToTarget, m_FrameData.m_Heading2D ) < inplaceTurnDot ) {
+		if( m_FrameData.m_Speed == 0.0f && Vector3.Dot( dirToTargetNormalized, m_FrameData.m_Heading2D ) < inplaceTurnDot ) {
 			PerformInPlaceRotation( m_TurnSpeedAtStop );
 			return -1;
 		}

@@ -65,7 +65,7 @@ public class Nurtering : MonoBehaviour
     bool              groanPlayed;
     
     bool              fading;
-    float             fadeSpeed;
+    float             fadeSpeed = 1;
     float             deltaVolSign = 0;
     float             pipeVol = 1;
     
@@ -616,6 +616,7 @@ public class Nurtering : MonoBehaviour
         hosePipe.SetActiveRecursively (true);
 
         fading = true;
+        deltaVolSign = 1f;
         pipe1Audio = GameObject.Find("pipeAudio1");
         pipe1Audio.audio.volume = 0f;
         pipe1Audio.audio.Play();

@@ -58,7 +58,7 @@ public class ObjectivesManagerScript : MonoBehaviour
 		for(int i=0; i<m_Element.Length; i++)
 		{
 			// If the objective hasn't been finalized
-			if(!m_Element[i].ObjectiveTerminated())
+			if(m_Element[i] && !m_Element[i].ObjectiveTerminated())
 			{               
 				// Update the progression of the objective.
 				m_Element[i].UpdateObjective();
@@ -84,7 +84,7 @@ public class ObjectivesManagerScript : MonoBehaviour
 	{
 		for(int i=0; i<m_Element.Length; i++)
 		{
-			if(!m_Element[i].ObjectiveTerminated())
+			if(m_Element[i] && !m_Element[i].ObjectiveTerminated())
 			{
 				m_Element[i].Terminate(ObjectivesManagerScript.EndingCause.Exhausted);
 			}
@@ -94,7 +94,7 @@ public class ObjectivesManagerScript : MonoBehaviour
 	{
 		for(int i=0; i<m_Element.Length; i++)
 		{
-			if(!m_Element[i].ObjectiveTerminated())
+			if(m_Element[i] && !m_Element[i].ObjectiveTerminated())
 			{
 				m_Element[i].Terminate(ObjectivesManagerScript.EndingCause.Forfeit);
 			}

@@ -2,7 +2,10 @@ using UnityEngine;
 
 public class PickableAnimScript : MonoBehaviour {
     public bool vertical;
-    float m_FloatingAngleRef = 0.0f + Random.value * Mathf.PI * 2.0f;
+    float m_FloatingAngleRef;
+    void Awake () {
+        m_FloatingAngleRef = 0.0f + Random.value * Mathf.PI * 2.0f;
+    }
 	void Update () {
         transform.Rotate(-Vector3.up * Time.deltaTime * 100.0f);
         if (vertical)

@@ -90,6 +90,17 @@ public class JumpingTests : PlayerTest
 	}
 
 	[Fact]
+	public void ACrossCountryRoundGoesOnPastTheEndWhileAFenceIsLeft()
+	{
+		Start("EUR_CROSS_01");
+		string ride = RideTo(0, -76, pause: false) + RideTo(12, -70, pause: false) + RideTo(12, 60, pause: false) + RideTo(0, 76, pause: false) + player.Run("wait 8");
+		Assert.True(GameObject.Find("EUR_CROSS_01_End").GetComponent<CheckPointScript>().IsValidated());
+		Assert.False(Move.MissionFinished());
+		Assert.Null(Result("EUR_CROSS_01"));
+		Assert.DoesNotContain("[Continue]", Last(ride));
+	}
+
+	[Fact]
 	public void ACrossCountryRoundWithoutMedalGoesThroughItsEndScreenToTheMenu()
 	{
 		Start("EUR_CROSS_01");

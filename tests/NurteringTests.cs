@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 // The grooming jobs, driven through the player, each on a PlayerPrefs folder of its own.
@@ -49,6 +50,9 @@ public class NurteringTests : PlayerTest
 		Assert.Contains("== Scene_Nurtering ==", Run("click Wash"));
 		string printed = Brush() + Run("show");
 		Assert.Contains("grooming (Foam)", printed);
+		// The hose fades in, then sounds where it hits.
+		Run("wait 1.5");
+		Assert.Equal(1f, GameObject.Find("pipeAudio1").audio.volume + GameObject.Find("pipeAudio2").audio.volume);
 		for (int i = 0; i < 5 && Run("show").Contains("foam left at"); i++)
 		{
 			foreach (Match m in Regex.Matches(Run("show"), @"(\d+),(\d+)"))
@@ -82,6 +86,10 @@ public class NurteringTests : PlayerTest
 		Assert.Contains("sound: NurteringFinished", printed);
 		Assert.Contains("grooming: done", printed);
 		Assert.Contains("== Scene_MainMenu ==", printed);
+		// The horse's last whinny is cued on its clip once, though the clip stays loaded for the next grooming.
+		Assert.Single(Regex.Matches(printed, "sound: Whinny"));
+		Dismiss();
+		Assert.Single(Regex.Matches(Run("click nurturing", "click OK", "wait 1") + Brush() + Run("wait 8"), "sound: Whinny"));
 		Reloaded();
 		Assert.Equal(0, ProfilesManager.instance.GetCurrentProfile().nurteringCounter);
 		Assert.False(ProfilesManager.instance.GetCurrentProfile().MustDoNurtering());
