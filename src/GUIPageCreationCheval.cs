@@ -282,7 +282,7 @@ public class GUIPageCreationCheval : PageInterface
 				ProfilesManager.instance.GetCurrentProfile().AddHorse(newHorse);
 				((MainScript)GetComponent("MainScript")).currentClip=((MainScript)GetComponent("MainScript")).buySound;
 			}
-			ProfilesManager.instance.GetCurrentProfile().SetPlaceHolderValues2();
+			ProfilesManager.instance.GetCurrentProfile().SetPlaceHolderValues();
 
 
 			ProfilesManager.instance.Save();

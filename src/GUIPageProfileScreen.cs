@@ -66,7 +66,7 @@ public class GUIPageProfileScreen : PageInterface
 			
 			if (profile.Exists())
 			{
-				profile.SetPlaceHolderValues2();
+				profile.SetPlaceHolderValues();
 				
 				Rect tmpRect = new Rect(profileButtonsRect);
 				tmpRect.x = profileButtonsRect.x - (((i + 1) % 2) * profileButtonsRect.width);
@@ -121,7 +121,7 @@ public class GUIPageProfileScreen : PageInterface
 		if (deleteMode)
 		{
 			profileIdxToDelete = index;
-			ProfilesManager.instance.Get(index).SetPlaceHolderValues2();
+			ProfilesManager.instance.Get(index).SetPlaceHolderValues();
 			SendMessage("SetPopupText", LocalizationManager.instance.GetString("GUI_PROFILES_CONFIRMDELETE"));
 			((MainScript)GetComponent("MainScript")).currentClip = ((MainScript)GetComponent("MainScript")).deleteSound;
 			return PageResult.OpenPopup;

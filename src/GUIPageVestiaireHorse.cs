@@ -339,7 +339,7 @@ public class GUIPageVestiaireHorse : PageInterface
         else
         {
             ProfilesManager.instance.GetCurrentProfile().currentHorseIdx = selections[selectedSlotIdx];
-            ProfilesManager.instance.GetCurrentProfile().SetPlaceHolderValues2();
+            ProfilesManager.instance.GetCurrentProfile().SetPlaceHolderValues();
 
             displayHorse.LoadGears(ProfilesManager.instance.GetCurrentProfile(), GearAssetsLoader.LoadMode.EquippedHorse);
             ProfilesManager.instance.Save();

@@ -255,7 +255,7 @@ public class Profile
 		return GetCurrentHorse().caracsMax[(int)caracType];
 	}
 
-	public void SetPlaceHolderValues2()
+	public void SetPlaceHolderValues()
 	{
 		//player name
 		LocalizationManager.instance.SetPlaceHolderValue("%PLAYERNAME%", name);

@@ -81,7 +81,7 @@ public class ProfilesManager {
 			ProfilesManager retProfilesManager = (ProfilesManager)serializer.Deserialize (strReader);
 			
 			if (null != retProfilesManager.GetCurrentProfile())
-				retProfilesManager.GetCurrentProfile().SetPlaceHolderValues2();
+				retProfilesManager.GetCurrentProfile().SetPlaceHolderValues();
 			
 			return retProfilesManager;
 		}
@@ -193,6 +193,6 @@ public class ProfilesManager {
 	public void SetCurrentProfile(int idx)
 	{
 		usedProfileIdx = idx;
-		GetCurrentProfile().SetPlaceHolderValues2();
+		GetCurrentProfile().SetPlaceHolderValues();
 	}
 }
