@@ -38,14 +38,11 @@ public class CameraLateralOffsetScript : MonoBehaviour
 	{
 
 		yAngle = Mathf.SmoothDampAngle (yAngle, m_LookingAtTarget.eulerAngles.y, ref yVelocity, m_RetardSurRotationEnS);
-		Vector3 angle = m_LookingAtTarget.transform.position;
-		Vector3 position = angle;
+		Vector3 position = m_LookingAtTarget.transform.position;
 		Quaternion rotation = Quaternion.Euler (0, yAngle, 0);
 		
-		angle = position+ rotation * new Vector3(0,0,-m_CameraDistanceEnM);
-		Vector3 position2 = angle;
-		angle=position2+new Vector3(0,2.0f,0.0f);
-		m_TargetCamera.transform.position = angle;
+		position = position+ rotation * new Vector3(0,0,-m_CameraDistanceEnM);
+		m_TargetCamera.transform.position = position+new Vector3(0,2.0f,0.0f);
 		
 		m_TargetCamera.transform.LookAt(m_LookingAtTarget.position + new Vector3(0.0f,1.0f,0.0f));
 	}

@@ -200,17 +200,16 @@ public class CameraPickScript : MonoBehaviour
 
 		// get texel size
 		int iWidth = collTex.width;
-		int iHight = collTex.height;
+		int iHeight = collTex.height;
 		float texelSizeX = 0.5f/iWidth;
-		float texelSizeY = 0.5f/iHight;
+		float texelSizeY = 0.5f/iHeight;
 
 
 
 		// look for the surfaces
 		
 		RaycastHit[] hits;
-		Vector3 pts = inPosition; 
-		hits = Physics.RaycastAll(pts + new Vector3(0,10,0), new Vector3(0,-1,0));
+		hits = Physics.RaycastAll(inPosition + new Vector3(0,10,0), new Vector3(0,-1,0));
 
 		
 		foreach (RaycastHit hit in hits)

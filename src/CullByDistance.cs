@@ -33,8 +33,8 @@ public class CullByDistance : MonoBehaviour
             if (renderer)
             {
                 Bounds localBounds = renderer.bounds;
-                Vector3 sqCamVec = localBounds.center - Camera.main.transform.position;
-                sqDist = sqCamVec.sqrMagnitude;
+                Vector3 camVec = localBounds.center - Camera.main.transform.position;
+                sqDist = camVec.sqrMagnitude;
             }
             else
                 sqDist = (gameObject.transform.position - Camera.main.transform.position).sqrMagnitude;
@@ -77,7 +77,7 @@ public class CullByDistance : MonoBehaviour
         }
     }
 
-    static public void ResursiveApply(GameObject object_)
+    static public void RecursiveApply(GameObject object_)
     {
         if (object_ == null)
             return;
@@ -86,7 +86,7 @@ public class CullByDistance : MonoBehaviour
                 object_.AddComponent(typeof(CullByDistance));
         foreach (Transform child in object_.transform)
         {
-            ResursiveApply(child.gameObject);
+            RecursiveApply(child.gameObject);
         }
     }
 }

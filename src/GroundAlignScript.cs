@@ -12,8 +12,7 @@ public class GroundAlignScript : MonoBehaviour
 
     public void RaycastBelow()
     {
-        Vector3 vtmp =  transform.position;
-        RaycastHit[] hits = Physics.RaycastAll(vtmp + new Vector3(0, 500, 0), -Vector3.up);
+        RaycastHit[] hits = Physics.RaycastAll(transform.position + new Vector3(0, 500, 0), -Vector3.up);
         foreach (RaycastHit hit in hits)
         {
             if (hit.collider.CompareTag("Walkable"))

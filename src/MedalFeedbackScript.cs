@@ -47,7 +47,7 @@ public class MedalFeedbackScript : MonoBehaviour {
 		}
 		else
 		{
-			Ray r1 = Camera.main.ScreenPointToRay(new Vector3((float)(Screen.width-100), (float)(Screen.height-100), 0.0f));
+			Ray r1 = Camera.main.ScreenPointToRay(new Vector3(Screen.width-100, Screen.height-100, 0.0f));
 			float advance = (Time.time-m_MoveTimer)*2.0f;
 			this.transform.position = this.transform.parent.position + m_InitialPosition + (r1.origin - (this.transform.parent.position + m_InitialPosition))*advance; 
 			
