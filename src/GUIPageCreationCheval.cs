@@ -246,12 +246,12 @@ public class GUIPageCreationCheval : PageInterface
 		DrawSelection();
 		
 		// horsename ok
-		string tmpHorseName=horseName.Replace(" ", "");
+		string trimmedHorseName=horseName.Replace(" ", "");
 
 
 
 		
-		if(tmpHorseName.Length>=1 && DrawRightButton(validateRect, LocalizationManager.instance.GetString("GUI_VALIDATE"), validateTiming, false))
+		if(trimmedHorseName.Length>=1 && DrawRightButton(validateRect, LocalizationManager.instance.GetString("GUI_VALIDATE"), validateTiming, false))
 		{
 			if(currentMode==Mode.Profile)
 			{
@@ -449,13 +449,13 @@ public class GUIPageCreationCheval : PageInterface
 		newHorse.name=horseName;
 
 		// preset stats
-		newHorse.caracs[0] = presets[selections[(int)Slot.Caracs]].Vitesse;
-		newHorse.caracs[2] = presets[selections[(int)Slot.Caracs]].Saut;
-		newHorse.caracs[1] = presets[selections[(int)Slot.Caracs]].Endurance;
+		newHorse.caracs[(int)HorseCarac.Vitesse] = presets[selections[(int)Slot.Caracs]].Vitesse;
+		newHorse.caracs[(int)HorseCarac.Saut] = presets[selections[(int)Slot.Caracs]].Saut;
+		newHorse.caracs[(int)HorseCarac.Endurance] = presets[selections[(int)Slot.Caracs]].Endurance;
 		
-		newHorse.caracsMax[0] = presets[selections[(int)Slot.Caracs]].VitesseMax;
-		newHorse.caracsMax[2] = presets[selections[(int)Slot.Caracs]].SautMax;
-		newHorse.caracsMax[1] = presets[selections[(int)Slot.Caracs]].EnduranceMax;
+		newHorse.caracsMax[(int)HorseCarac.Vitesse] = presets[selections[(int)Slot.Caracs]].VitesseMax;
+		newHorse.caracsMax[(int)HorseCarac.Saut] = presets[selections[(int)Slot.Caracs]].SautMax;
+		newHorse.caracsMax[(int)HorseCarac.Endurance] = presets[selections[(int)Slot.Caracs]].EnduranceMax;
 
 		// horse look
 		newHorse.robe=coats[selections[(int)Slot.Robe]].CONSTANT;

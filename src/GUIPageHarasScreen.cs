@@ -605,7 +605,7 @@ public class GUIPageHarasScreen : PageInterface
 					
 					Profile.MissionInfo mi = ProfilesManager.instance.GetCurrentProfile().GetMissionResult(myMission.CONSTANT );
 					
-					if( mi == null || (int)(mi.medal) <4 )
+					if( mi == null || (int)(mi.medal) < (int)MissionScript.Medal.Bronze )
 					{
 						if( myMission.MissionType == MissionType.CSO )
 						{

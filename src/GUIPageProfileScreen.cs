@@ -68,9 +68,9 @@ public class GUIPageProfileScreen : PageInterface
 			{
 				profile.SetPlaceHolderValues();
 				
-				Rect tmpRect = new Rect(profileButtonsRect);
-				tmpRect.x = profileButtonsRect.x - (((i + 1) % 2) * profileButtonsRect.width);
-				tmpRect.y = profileButtonsRect.y + (i / 2) * (profileButtonsRect.height + profileButtonsMargin);
+				Rect buttonRect = new Rect(profileButtonsRect);
+				buttonRect.x = profileButtonsRect.x - (((i + 1) % 2) * profileButtonsRect.width);
+				buttonRect.y = profileButtonsRect.y + (i / 2) * (profileButtonsRect.height + profileButtonsMargin);
 				string profileDescription;
 				if (profile.Horses.Count <= 1)
 				{
@@ -83,13 +83,13 @@ public class GUIPageProfileScreen : PageInterface
 				if( i % 2 == 0 )
 				{
 	
-					if (DrawButton(tmpRect, profileDescription, profileButtonsTiming + profileButtonsTimingOffset * i))
+					if (DrawButton(buttonRect, profileDescription, profileButtonsTiming + profileButtonsTimingOffset * i))
 					{
 						return OnProfileClicked(i);
 					}
 				}else
 				{
-					if (DrawRightButton(tmpRect, profileDescription, profileButtonsTiming + profileButtonsTimingOffset * i))
+					if (DrawRightButton(buttonRect, profileDescription, profileButtonsTiming + profileButtonsTimingOffset * i))
 					{
 						return OnProfileClicked(i);
 					}

@@ -75,7 +75,7 @@ public class MainScript : MonoBehaviour
         Rect r=new Rect(0,0,512,100);
 		consoleText=GUI.TextField(r,consoleText);
 		
-		if (Event.current.type == EventType.KeyDown && (Event.current.keyCode == KeyCode.Return || ((int)Event.current.keyCode==271)))
+		if (Event.current.type == EventType.KeyDown && (Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.KeypadEnter))
         {
 			try	{
 				string[] cmd=consoleText.ToLower().Split(new char[]{' '});
@@ -231,8 +231,7 @@ public class MainScript : MonoBehaviour
 	private void MainWindow (int windowID) {
 		
 		if (null != m_Popup || showConsole || showTuto) {
-			Color col = new Color (1, 1, 1, 0.25f);
-			GUI.color = col;
+			GUI.color = new Color (1, 1, 1, 0.25f);
 		}
 		else {
 			GUI.FocusWindow (windowID);
@@ -280,8 +279,7 @@ public class MainScript : MonoBehaviour
 			}
 		}
 		
-		Color col2 = new Color (1, 1, 1, 1);
-		GUI.color = col2;
+		GUI.color = new Color (1, 1, 1, 1);
 		
 	}
 	
