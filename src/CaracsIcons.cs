@@ -58,8 +58,8 @@ public class CaracsIcons : PageInterface
 		}
         for (; i < maxPoints; ++i)
         {
-            int xn = i % values.Length;
-            bool isFirst = xn == 0;
+            int valueIdx = i % values.Length;
+            bool isFirst = valueIdx == 0;
             if (isFirst)
             {
                 if (i != 0)
@@ -77,16 +77,14 @@ public class CaracsIcons : PageInterface
                 {
                     if (i >= basePoints + riderpoints)
                     {
-                        Color c = new Color(162f / 255f, 233f / 255f, 79f / 255f);
-                        GUI.color = c;
+                        GUI.color = new Color(162f / 255f, 233f / 255f, 79f / 255f);
                     }
                     else
                     {
-                        Color c = new Color(255f / 255f, 178f / 255f, 238f / 255f);
-                        GUI.color = c;
+                        GUI.color = new Color(255f / 255f, 178f / 255f, 238f / 255f);
                     }
                 }
-                    DrawTexture(pos, values[xn], tooltip, timing);
+                    DrawTexture(pos, values[valueIdx], tooltip, timing);
                     GUI.color = Color.white;
             }
 

@@ -105,7 +105,7 @@ public class GUIPageShop : PageInterface
 		}
 	};
 	
-	string alreadyBoughtItem;
+	string boughtMessage;
 
 	public void Start()
 	{
@@ -148,7 +148,7 @@ public class GUIPageShop : PageInterface
 			{
 				if (displayMode == DisplayMode.Gear)
 				{
-					GearInfo gearInfo = (GearInfo)currentSlotGears[itemlistSelectedIdx];
+					GearInfo gearInfo = currentSlotGears[itemlistSelectedIdx];
 					bool canBuyIt  = gearInfo.gear.Price <= playerProfile.money && !ProfilesManager.instance.GetCurrentProfile().OwnsItem(gearInfo.gear.Id);
 	   	
 					if (canBuyIt && DrawButton(buyRect, LocalizationManager.instance.GetString("GUI_SHOP_BUY"), buyTiming + slotTimeAtFirstOpen))
@@ -167,7 +167,7 @@ public class GUIPageShop : PageInterface
 						playerProfile.AddOwnedItems(gearInfo.gear.Id);
 						LocalizationManager.instance.SetPlaceHolderValue("%OBJECTNAME%", LocalizationManager.instance.GetString(gearInfo.gear.LocalStringConstant));
 						
-						alreadyBoughtItem = LocalizationManager.instance.GetString("GUI_SHOP_BOUGHT");
+						boughtMessage = LocalizationManager.instance.GetString("GUI_SHOP_BOUGHT");
 						
 						// save the profile 
 						ProfilesManager.instance.Save();
@@ -238,7 +238,7 @@ public class GUIPageShop : PageInterface
 	
 		SendMessage("ShowTuto"	, "TUTO_ACTIVITE_MAGASIN");
 
-		alreadyBoughtItem = "";
+		boughtMessage = "";
 	}
 	
 	public override void PageClose()
@@ -270,9 +270,9 @@ public class GUIPageShop : PageInterface
 			
 			float timing = categoriesTiming + i * categoriesTimingOffset;
 
-			bool pressed = DrawRightToggle(tempCategoriesRect, (categoriesSelected == (int)i), new GUIContent(categoriesImages[i], categoriesTooltips[i]), timing);
+			bool pressed = DrawRightToggle(tempCategoriesRect, (categoriesSelected == i), new GUIContent(categoriesImages[i], categoriesTooltips[i]), timing);
 
-			if ((i == (int)2) && !profile.hasNewHorseBuy)
+			if ((i == 2) && !profile.hasNewHorseBuy)
 			{
 				DrawNewIconBR(tempCategoriesRect, timing);
 			}
@@ -284,7 +284,7 @@ public class GUIPageShop : PageInterface
 
 				if (categorySwitching)
 				{
-					if ((i == (int)2) && !profile.hasNewHorseBuy)
+					if ((i == 2) && !profile.hasNewHorseBuy)
 					{
 						profile.hasNewHorseBuy = true;
 						ProfilesManager.instance.Save();
@@ -312,25 +312,25 @@ public class GUIPageShop : PageInterface
 	
 	void DrawSlotsPanel()
 	{
-		for (int i = 0; i < slotImages[(int)categoriesSelected].Length; ++i)
+		for (int i = 0; i < slotImages[categoriesSelected].Length; ++i)
 		{
 			Rect slotRectTemp = new Rect(slotRect);
-			slotRectTemp.x += (int)(i / 2) * (slotRectTemp.width + slotXOffset);
+			slotRectTemp.x += (i / 2) * (slotRectTemp.width + slotXOffset);
 			slotRectTemp.y += (i % 2) * (slotRectTemp.height + slotYOffset);
 			
 			float timing = slotTimeAtOpen + slotTiming + i * slotTimingOffset;
 			
-			string localizedTip = LocalizationManager.instance.GetString(slotTooltips[(int)categoriesSelected][i]);
+			string localizedTip = LocalizationManager.instance.GetString(slotTooltips[categoriesSelected][i]);
 			
 			bool pressed;
 			
 				if (0 == (i % 2))
 				{
-					pressed = DrawRightToggle(slotRectTemp, (slotSelected == i), new GUIContent(slotImages[(int)categoriesSelected][i], localizedTip), timing);
+					pressed = DrawRightToggle(slotRectTemp, (slotSelected == i), new GUIContent(slotImages[categoriesSelected][i], localizedTip), timing);
 				}
 				else
 				{
-					pressed = DrawToggle(slotRectTemp, (slotSelected == i), new GUIContent(slotImages[(int)categoriesSelected][i], localizedTip), timing);
+					pressed = DrawToggle(slotRectTemp, (slotSelected == i), new GUIContent(slotImages[categoriesSelected][i], localizedTip), timing);
 				}
 			
 			if (pressed && slotSelected != i)
@@ -367,7 +367,7 @@ public class GUIPageShop : PageInterface
 		{
 			Rect itemRect = new Rect(itemsRect);
 			itemRect.x += (itemRect.width + itemsXOffset) * (i % 3);
-			itemRect.y += (itemRect.height + itemsYOffset) * (int)(i / 3);
+			itemRect.y += (itemRect.height + itemsYOffset) * (i / 3);
 
 			float timing = slotTimeAtOpen + itemsTiming + i * itemsTimingOffset;
 			bool toggled = (itemlistSelectedIdx == i + itemlistOffset);
@@ -376,18 +376,18 @@ public class GUIPageShop : PageInterface
 
 			if (displayMode == DisplayMode.Gear)
 			{
-				GearInfo gearInfo = (GearInfo)currentSlotGears[i + itemlistOffset];
-				Gear gear = (Gear)gearInfo.gear;
+				GearInfo gearInfo = currentSlotGears[i + itemlistOffset];
+				Gear gear = gearInfo.gear;
 				string tooltip = LocalizationManager.instance.GetString(gear.LocalStringConstant);
 				
-				contents = new GUIContent("", (Texture)currentSlotIcons[gear.TextureName], tooltip);
+				contents = new GUIContent("", currentSlotIcons[gear.TextureName], tooltip);
 
 				alreadySeen = (-1 != profile.seenInShop.IndexOf(gear.Id));
 			}
 			else
 			{
 				string tooltip = LocalizationManager.instance.GetString(presetsLevels[i + itemlistOffset].LocalStringCst);
-				contents = new GUIContent("", (Texture)presetsIcons[i + itemlistOffset], tooltip);
+				contents = new GUIContent("", presetsIcons[i + itemlistOffset], tooltip);
 			}
 
 			if (DrawRoundToggle(itemRect, toggled, contents, timing))
@@ -397,7 +397,7 @@ public class GUIPageShop : PageInterface
 				{
 					if (displayMode == DisplayMode.Gear)
 					{
-						alreadyBoughtItem = "";
+						boughtMessage = "";
 						itemTexture = currentSlotIcons[currentSlotGears[itemlistSelectedIdx].gear.TextureName];
 						
 						if(!alreadySeen)
@@ -426,7 +426,7 @@ public class GUIPageShop : PageInterface
 			string itemDesc ;
 			if (displayMode == DisplayMode.Gear)
 			{
-				Gear itemGear = (Gear)currentSlotGears[itemlistSelectedIdx].gear;
+				Gear itemGear = currentSlotGears[itemlistSelectedIdx].gear;
 				
 				itemDesc = itemGear.Price.ToString();
 				
@@ -459,9 +459,9 @@ public class GUIPageShop : PageInterface
 			DrawTexture(itemIconRect, itemIconTexture, slotTimeAtFirstOpen + itemDescTiming);
 		}
 		// msg
-		else if( alreadyBoughtItem != "" )
+		else if( boughtMessage != "" )
 		{
-			DrawLabel(itemDescRect, alreadyBoughtItem, slotTimeAtFirstOpen + itemDescTiming);
+			DrawLabel(itemDescRect, boughtMessage, slotTimeAtFirstOpen + itemDescTiming);
 		}
 	}
 	
@@ -470,15 +470,15 @@ public class GUIPageShop : PageInterface
 		itemlistOffset = 0;
 		itemlistSelectedIdx = -1;
 		itemTexture = null;
-		displayMode = (categoriesSelected != (int)(2)) ? DisplayMode.Gear : DisplayMode.Preset;
+		displayMode = (categoriesSelected != 2) ? DisplayMode.Gear : DisplayMode.Preset;
 		
 		currentSlotGears.Clear();
 		currentSlotIcons.Clear();
 		
-		if (slotTypes[(int)categoriesSelected].Length > 0)
+		if (slotTypes[categoriesSelected].Length > 0)
 		{
 			GearManager.GearsCollection gears = GearManager.instance.Gears;
-			Gear.SlotType type = (Gear.SlotType)slotTypes[(int)categoriesSelected][slotSelected];
+			Gear.SlotType type = slotTypes[categoriesSelected][slotSelected];
 			
 			Profile profile = ProfilesManager.instance.GetCurrentProfile();
 			

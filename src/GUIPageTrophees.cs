@@ -90,11 +90,11 @@ public class GUIPageTrophees:PageInterface
 				LocalizationManager.instance.SetPlaceHolderValue( "%MISSIONNAME%", LocalizationManager.instance.GetString( mission.LocalstringCst ) );
 				LocalizationManager.instance.SetPlaceHolderValue( "%BESTPENALTIES%", info.m_BestScore.ToString( ) );
 						
-				int h = (int)(info.m_BestTime / 60);
-				int m = (int)(info.m_BestTime - (h * 60));
-				int s = (int)(100 * (info.m_BestTime - (h * 60) - m));
+				int minutes = (int)(info.m_BestTime / 60);
+				int seconds = (int)(info.m_BestTime - (minutes * 60));
+				int hundredths = (int)(100 * (info.m_BestTime - (minutes * 60) - seconds));
 				
-				string time = string.Format( "{0:D}'{1:D2}''{2:D2}", h, m, s );
+				string time = string.Format( "{0:D}'{1:D2}''{2:D2}", minutes, seconds, hundredths );
 			
 				LocalizationManager.instance.SetPlaceHolderValue( "%BESTTIME%", time );
 						
@@ -214,7 +214,7 @@ public class GUIPageTrophees:PageInterface
 				
 				if (result.tooltip != "")
 				{
-					int texNum = (int)result.medal-3;
+					int texNum = (int)result.medal - (int)MissionScript.Medal.None;
 					if (texNum < 0)
 						texNum = 0;
 					DrawTexture( rect, medalImages[texNum], result.tooltip, timing );

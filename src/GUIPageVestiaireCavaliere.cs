@@ -218,13 +218,13 @@ public class GUIPageVestiaireCavaliere : PageInterface
 		
 		Profile profile = ProfilesManager.instance.GetCurrentProfile( );
 		
-		int currentCarac = (int)profile.GetBareRiderCarac( );
-		int totalCarac = (int)profile.GetFullRiderCarac( );
+		int currentCarac = profile.GetBareRiderCarac( );
+		int totalCarac = profile.GetFullRiderCarac( );
 		
 		caracsIcons.DrawFull2( HorseCarac.HorseCaracMax,
 								bonusCaracRect,
 								bonusCaracXOffset,
-								(int)profile.GetMaxRiderCarac( ),
+								profile.GetMaxRiderCarac( ),
 								0,
 								currentCarac,
 								totalCarac - currentCarac,
@@ -235,9 +235,9 @@ public class GUIPageVestiaireCavaliere : PageInterface
 	private void	OnSelection( )
 	{
 		Gear gear = GearsPerSlot[selectedSlotIdx][selections[selectedSlotIdx]];
-		int ownedItemsIndex;
-		ProfilesManager.instance.GetCurrentProfile().EquipItem(gear.Id, out ownedItemsIndex);
-		displayHorse.ReplaceItem(ownedItemsIndex, gear.Id );
+		int oldItemId;
+		ProfilesManager.instance.GetCurrentProfile().EquipItem(gear.Id, out oldItemId);
+		displayHorse.ReplaceItem(oldItemId, gear.Id );
 	}
 	
 	private void			DrawCustomTooltip( )

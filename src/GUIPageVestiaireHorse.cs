@@ -49,7 +49,7 @@ public class GUIPageVestiaireHorse : PageInterface
 
     List<Dictionary<string, Texture2D>> GearsPictures = new List<Dictionary<string, Texture2D>>();
 
-    int[] oldCaracs = new int[3];
+    int[] oldCaracs = new int[(int)HorseCarac.HorseCaracMax];
 
     int selectedSlotIdx;
     int[] selections;
@@ -83,7 +83,7 @@ public class GUIPageVestiaireHorse : PageInterface
 
     public void InitHorseSelections()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < (int)HorseCarac.HorseCaracMax; i++)
         {
             oldCaracs[i] = ProfilesManager.instance.GetCurrentProfile().GetFullCarac((HorseCarac)i);
         }
@@ -105,21 +105,21 @@ public class GUIPageVestiaireHorse : PageInterface
         foreach (int currentGearIdx in ProfilesManager.instance.GetCurrentProfile().ownedItems)
         {
             Gear g = GearManager.instance.Gears[currentGearIdx];
-            int type = Array.IndexOf(GearManager.instance.horseSlots, g.Type);
+            int slotIdx = Array.IndexOf(GearManager.instance.horseSlots, g.Type);
 
-            if (type != -1)
+            if (slotIdx != -1)
             {
                 if (ProfilesManager.instance.GetCurrentProfile().GetCurrentHorse().equippedItems.Contains(g.Id))
                 {
-                    selections[type] = GearsPerSlot[type].Count;
-                    selectionsOffset[type] = selections[type] - selections[type] % numButtons;
+                    selections[slotIdx] = GearsPerSlot[slotIdx].Count;
+                    selectionsOffset[slotIdx] = selections[slotIdx] - selections[slotIdx] % numButtons;
                 }
-                GearsPerSlot[type].Add(g);
-                GearsPerSlotTooltips[type].Add(LocalizationManager.instance.GetString(g.LocalStringConstant));
+                GearsPerSlot[slotIdx].Add(g);
+                GearsPerSlotTooltips[slotIdx].Add(LocalizationManager.instance.GetString(g.LocalStringConstant));
 
                 string textureName = iconsPathName + ((g.LocalStringConstant == "EQUIP_NONE") ? "Hide" : g.TextureName);
 
-                GearsPictures[type].Add(g.TextureName, (Texture2D)Resources.Load(textureName));
+                GearsPictures[slotIdx].Add(g.TextureName, (Texture2D)Resources.Load(textureName));
 
 
             }
@@ -325,15 +325,15 @@ public class GUIPageVestiaireHorse : PageInterface
     {
         if (mode == Mode.Locker)
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < (int)HorseCarac.HorseCaracMax; i++)
             {
                 oldCaracs[i] = ProfilesManager.instance.GetCurrentProfile().GetFullCarac((HorseCarac)i);
             }
 
             Gear selectedGear = GearsPerSlot[selectedSlotIdx][selections[selectedSlotIdx]];
-            int gearIdx;
-            ProfilesManager.instance.GetCurrentProfile().EquipItem(selectedGear.Id, out gearIdx);
-            displayHorse.ReplaceItem(gearIdx, selectedGear.Id);
+            int oldItemId;
+            ProfilesManager.instance.GetCurrentProfile().EquipItem(selectedGear.Id, out oldItemId);
+            displayHorse.ReplaceItem(oldItemId, selectedGear.Id);
 
         }
         else

@@ -64,9 +64,9 @@ public class GearManager
 
 	public GearManager()
 	{
-		TextAsset trans = (TextAsset) UnityEngine.Resources.Load("DB/Gears");
+		TextAsset gearsAsset = (TextAsset) UnityEngine.Resources.Load("DB/Gears");
 		XmlSerializer serializer = new XmlSerializer(typeof(GearsContainer));
-		gears = (GearsContainer) serializer.Deserialize(new MemoryStream(trans.bytes));
+		gears = (GearsContainer) serializer.Deserialize(new MemoryStream(gearsAsset.bytes));
 	}
 
 	public GearsCollection Gears
