@@ -70,7 +70,7 @@ public class CheckPointScript : MonoBehaviour
 	                        Vector3 PositionNorm = m_Camera[m_CurrCamIndex].transform.position - m_StartPoint;
 	                        float Advancement = Mathf.Min((Time.time - m_CamTimer) / m_AnimTimeStep, 1f);
 	                        // ease in ease out
-                            Advancement = (-Mathf.Cos(Advancement * 3.1416f) + 1f) / 2f;
+                            Advancement = (-Mathf.Cos(Advancement * Mathf.PI) + 1f) / 2f;
 	                        m_MainCamera.transform.position = m_StartPoint + PositionNorm * Advancement;
 	                        m_MainCamera.transform.rotation = Quaternion.Lerp(m_StartRotation, m_Camera[m_CurrCamIndex].transform.rotation, Advancement);
 	                        float FOVnorm = m_Camera[m_CurrCamIndex].fov - m_StartFOV;
@@ -80,7 +80,7 @@ public class CheckPointScript : MonoBehaviour
 	                        Vector3 PositionNorm = m_Camera[m_CurrCamIndex].transform.position - m_Camera[m_CurrCamIndex - 1].transform.position;
 	                        float Advancement = Mathf.Min((Time.time - m_CamTimer) / m_AnimTimeStep, 1f);
 	                        // ease in ease out
-                            Advancement = (-Mathf.Cos(Advancement * 3.1416f) + 1f) / 2f;
+                            Advancement = (-Mathf.Cos(Advancement * Mathf.PI) + 1f) / 2f;
 	                        m_MainCamera.transform.position = m_Camera[m_CurrCamIndex - 1].transform.position + PositionNorm * Advancement;
 	                        m_MainCamera.transform.rotation = Quaternion.Lerp(m_Camera[m_CurrCamIndex - 1].transform.rotation, m_Camera[m_CurrCamIndex].transform.rotation, Advancement);
 	                        float FOVnorm = m_Camera[m_CurrCamIndex].fov - m_Camera[m_CurrCamIndex - 1].fov;

@@ -59,7 +59,7 @@ public class CourseEnduranceScript : MissionScript
     
     public override bool MissionComplete()
     {
-        int nbValidated = m_NbValidated;
+        int previousNbValidated = m_NbValidated;
         m_NbValidated = 0;
         bool lastValidated = true;
         
@@ -75,7 +75,7 @@ public class CourseEnduranceScript : MissionScript
             }
         }
 
-        if (m_NbValidated > nbValidated) {
+        if (m_NbValidated > previousNbValidated) {
             if (m_NbValidated == m_RequiredForBronze) {
             	bgMusicsManager.PlayJingle(0);
                 m_GUIScript.ObtainBronzeMedal();

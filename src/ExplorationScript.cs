@@ -59,7 +59,7 @@ public class ExplorationScript : MissionScript {
     }
 
     public override bool MissionComplete() {
-        int nbValidated = m_NbValidated;
+        int previousNbValidated = m_NbValidated;
 
         m_NbValidated = 0;
         for (int i = 0; i < m_Element.Length; i++) {
@@ -68,7 +68,7 @@ public class ExplorationScript : MissionScript {
             }
         }
 
-        if (m_NbValidated > nbValidated && m_GUIScript && Persistant()) {
+        if (m_NbValidated > previousNbValidated && m_GUIScript && Persistant()) {
             for (int i = 0; i < m_Element.Length; i++) {
                 if (m_Element[i] && m_Element[i].IsValidated()) {
                     m_GUIScript.PersistantExplorationDiscover(i, false);

@@ -149,9 +149,9 @@ public class HorseDB
 
 	public HorseDB()
 	{
-		TextAsset trans = (TextAsset) UnityEngine.Resources.Load("DB/HorseDB");
+		TextAsset horseDBAsset = (TextAsset) UnityEngine.Resources.Load("DB/HorseDB");
 		XmlSerializer serializer = new XmlSerializer(typeof(HorseDBContainer));
-		db = (HorseDBContainer) serializer.Deserialize(new MemoryStream(trans.bytes));
+		db = (HorseDBContainer) serializer.Deserialize(new MemoryStream(horseDBAsset.bytes));
 	}
 
 	public ByConstant<Horse_race> races { get { return db.races; } }

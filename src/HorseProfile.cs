@@ -9,8 +9,8 @@ public class HorseProfile
 	public string stripe;
 	public string sock;
 	public int sexe;
-	public int[] caracsMax = new int[3];
-	public int[] caracs = new int[3];
+	public int[] caracsMax = new int[(int)HorseCarac.HorseCaracMax];
+	public int[] caracs = new int[(int)HorseCarac.HorseCaracMax];
 	public List<int> equippedItems = new List<int>();
 
 	public HorseProfile ()

@@ -127,8 +127,7 @@ public class LocalizationManager
 	{
 		if(null == keyString)
 		{
-			string resString = "null string";
-			return resString;
+			return "null string";
 		}
 		string res = keyString + " string not found";
 

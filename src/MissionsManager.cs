@@ -66,9 +66,9 @@ public class MissionsManager
 	public MissionsManager()
 	{
 		// load the text file
-		TextAsset trans = (TextAsset) UnityEngine.Resources.Load("DB/Missions");
+		TextAsset missionsAsset = (TextAsset) UnityEngine.Resources.Load("DB/Missions");
 		XmlSerializer serializer = new XmlSerializer (typeof(MissionsContainer));
-		missions = (MissionsContainer) serializer.Deserialize(new MemoryStream(trans.bytes));
+		missions = (MissionsContainer) serializer.Deserialize(new MemoryStream(missionsAsset.bytes));
 	}
 
 	public MissionsCollection Missions

@@ -477,8 +477,7 @@ public class Profile
 	// Nurtering
 	public bool HasPassedTuto(string tutoCst)
 	{
-		bool hasPassed = !(-1 == tutoPassed.IndexOf(tutoCst));
-		return hasPassed;
+		return !(-1 == tutoPassed.IndexOf(tutoCst));
 	}
 
 	public void ValidateTuto(string tutoCst)

@@ -87,8 +87,7 @@ public class ProfilesManager {
 		}
 
 		
-		ProfilesManager newProfilesManager = new ProfilesManager();
-		return newProfilesManager;
+		return new ProfilesManager();
 	}
 	
 	//Save the local profile in the player preferences
@@ -157,7 +156,7 @@ public class ProfilesManager {
 		{
 			idx = usedProfileIdx;
 		}
-		profiles[idx] = new Profile();;
+		profiles[idx] = new Profile();
 
 		//if the profile in the used one
 		if (usedProfileIdx == idx)
