@@ -145,12 +145,12 @@ public class HorseSoundCallback : MonoBehaviour
 
 		if (!m_moveAudioSource.audio.isPlaying)
 		{
-			float brClass = 0.4f;
+			float breathChance = 0.4f;
 			float sndRand = Random.Range(0.0f, 1.0f);
 			
 			// On fait respirer le cheval.
 
-			if (sndRand < brClass)
+			if (sndRand < breathChance)
 			{
 				int index = Random.Range(0, m_horseSoundManager.m_breathAudioClips.Length);
 				float volume = Random.Range(0.6f, 0.8f);
@@ -158,7 +158,7 @@ public class HorseSoundCallback : MonoBehaviour
 				if (m_horseSoundManager.m_breathAudioClips[index] != null)
 					m_horseRoot.audio.PlayOneShot(m_horseSoundManager.m_breathAudioClips[index], volume);
 			}
-			else if (sndRand >= brClass && sndRand < 2 * brClass)
+			else if (sndRand >= breathChance && sndRand < 2 * breathChance)
 				
 			// On fait taper le sabot du cheval dans l'herbe.
 			{
@@ -276,18 +276,18 @@ public class HorseSoundCallback : MonoBehaviour
 	/// </param>
 	private bool IsAnimeStateMaxWeight(string animeStateName)
 	{
-		float w1 = m_MoveClass.GetAnimWeight("C_Glp_Slow");
-		float w2 = m_MoveClass.GetAnimWeight("C_Glp_Avg");
-		float w3 = m_MoveClass.GetAnimWeight("C_Glp_Fast");
+		float slowWeight = m_MoveClass.GetAnimWeight("C_Glp_Slow");
+		float avgWeight = m_MoveClass.GetAnimWeight("C_Glp_Avg");
+		float fastWeight = m_MoveClass.GetAnimWeight("C_Glp_Fast");
 
 		switch (animeStateName)
 		{
 		case "C_Glp_Slow":
-			return (w1 > w2 && w1 > w3);
+			return (slowWeight > avgWeight && slowWeight > fastWeight);
 		case "C_Glp_Avg":
-			return (w2 >= w1 && w2 > w3);
+			return (avgWeight >= slowWeight && avgWeight > fastWeight);
 		case "C_Glp_Fast":
-			return (w3 > w1 && w3 >= w2);
+			return (fastWeight > slowWeight && fastWeight >= avgWeight);
 			
 		default:
 			return false;

@@ -492,23 +492,21 @@ public class HorseSoundManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Walks the flags until the first false one. Trace with four flags all true: tmp reaches 4,
-	/// indF 5, the loop stops and 4 &gt;= 4 returns true. If flag 1 is false, indF stops at 2 and 1
-	/// &gt;= 4 is false. An empty array returns true.
+	/// Walks the flags until the first false one. Trace with four flags all true: i reaches 4, the
+	/// loop stops and 4 &gt;= 4 returns true. If flag 1 is false, i stops at 1 and 1 &gt;= 4 is
+	/// false. An empty array returns true.
 	/// </summary>
 	public bool IsStepFlowComplete() {
 
-		int indF = 0;
-		int tmp;
+		int i = -1;
 		
 		do {
 			
-			tmp   = indF;
-			indF  = tmp + 1;
+			i++;
 			
-		} while(tmp < m_stepFlow.Length && m_stepFlow[indF-1]);
+		} while(i < m_stepFlow.Length && m_stepFlow[i]);
 		
-		return (indF-1 >= m_stepFlow.Length);
+		return (i >= m_stepFlow.Length);
 	}
 
 	/// <summary>

@@ -46,22 +46,22 @@ public class HorseSoundManagerGui : MonoBehaviour
 	/// </summary>
 	private void InitAnimationEvent (int[] sndFrames, string animState, string callbackFunction)
 	{	
-		Animation m_anim;
+		Animation anim;
 		
-		m_anim = (Animation) GameObject.Find("HorseStd").GetComponent(typeof(Animation));
+		anim = (Animation) GameObject.Find("HorseStd").GetComponent(typeof(Animation));
 		
-		if (m_anim[animState]!=null) {
+		if (anim[animState]!=null) {
 			for (int i = 0; i < sndFrames.Length; i++) {
 				AnimationEvent animEvent = new AnimationEvent();
 				
-				animEvent.time  							= (float)System.Math.Round((double)(sndFrames[i]/m_anim[animState].clip.frameRate), 2);
+				animEvent.time  							= (float)System.Math.Round((double)(sndFrames[i]/anim[animState].clip.frameRate), 2);
 				animEvent.functionName 						= callbackFunction;
 				
-				if (animEvent.time > m_anim[animState].clip.length) {
+				if (animEvent.time > anim[animState].clip.length) {
 					Debug.LogError(animState + " sound event after anim length");
 				}
 				
-				m_anim[animState].clip.AddEvent(animEvent);
+				anim[animState].clip.AddEvent(animEvent);
 			}
 		}
 	}

@@ -714,7 +714,7 @@ public class Nurtering : MonoBehaviour
         
         
         //Obj must not be an empty gameobject
-        int num = 0;
+        int dustyVertexCount = 0;
         if (obj.renderer != null)
         {
             SkinnedMeshRenderer smr = (SkinnedMeshRenderer)obj.renderer;
@@ -730,9 +730,9 @@ public class Nurtering : MonoBehaviour
                 float[] triangleSurfaces = new float[triangles.Length/3];
                 for(int i=0 ; i<triangleSurfaces.Length ; i++)
                 {
-					Vector3 a = vertices[triangles[3*i+1]]-vertices[triangles[3*i]];
-					Vector3 b = vertices[triangles[3*i+2]]-vertices[triangles[3*i]];
-                    float surface = Vector3.Cross(a,b).magnitude / 2.0f;
+					Vector3 edge1 = vertices[triangles[3*i+1]]-vertices[triangles[3*i]];
+					Vector3 edge2 = vertices[triangles[3*i+2]]-vertices[triangles[3*i]];
+                    float surface = Vector3.Cross(edge1,edge2).magnitude / 2.0f;
                     triangleSurfaces[i] = surface;
                 }
 
@@ -759,7 +759,7 @@ public class Nurtering : MonoBehaviour
                             c.g = Math.Min(1f, Math.Max(0f, c.g + 0.05f*(float)rand.NextDouble() - 0.025f));
                             c.b = Math.Min(1f, Math.Max(0f, c.b + 0.05f*(float)rand.NextDouble() - 0.025f));
                             colors [j] = c;
-                            num++;
+                            dustyVertexCount++;
                             
                             //Computing weights
                             float w = 0f;
@@ -780,12 +780,12 @@ public class Nurtering : MonoBehaviour
                 //Normalize weights and multiply by number of vertices so that the average weight is 1
                 for(int i=0 ; i<colors.Length ; i++)
                 {
-                    weights[i] *= num / total;
+                    weights[i] *= dustyVertexCount / total;
                 }
             }
         }
 
-        dustTotal = dustTotal + (1f-newColor.a)*(float)num;
+        dustTotal = dustTotal + (1f-newColor.a)*(float)dustyVertexCount;
 
         return colors;
     }

@@ -42,7 +42,7 @@ public class SoundCollisionScript : MonoBehaviour {
 			if(m_collisionsCounters[(int)m_collisionWith.terrain]<2){
 				float fallNoiseVolume = normalize(collisionInfo.relativeVelocity.y, m_fallOnTerrain_velocityMin, m_fallOnTerrain_velocityMax);
 				
-				float horizontalSpeed =(float)System.Math.Sqrt((float)(collisionInfo.relativeVelocity.x*collisionInfo.relativeVelocity.x + collisionInfo.relativeVelocity.z*collisionInfo.relativeVelocity.z)) ;
+				float horizontalSpeed =(float)System.Math.Sqrt(collisionInfo.relativeVelocity.x*collisionInfo.relativeVelocity.x + collisionInfo.relativeVelocity.z*collisionInfo.relativeVelocity.z) ;
 				
 				gameObject.audio.PlayOneShot(m_BarrierTerrainAudioClips[0], fallNoiseVolume);
 				
@@ -63,7 +63,7 @@ public class SoundCollisionScript : MonoBehaviour {
 				AudioSource barrierSounds = ((AudioSource)gameObject.transform.parent.gameObject.GetComponentInChildren(typeof(AudioSource)));
 				
 				if(!barrierSounds){
-					Debug.Log((object)gameObject.transform.parent.gameObject);
+					Debug.Log(gameObject.transform.parent.gameObject);
 					Debug.LogError("no audio source for this barrier");
 				}else{
 				barrierSounds.audio.clip = m_BarrierBarrierAudioClips[0];
@@ -82,8 +82,8 @@ public class SoundCollisionScript : MonoBehaviour {
 		}
 	}
 	
-	private float normalize (float x, float a, float b) { 
-		    return (x - a) * 1.0f / (b - a);
+	private float normalize (float x, float min, float max) { 
+		    return (x - min) * 1.0f / (max - min);
 	}
 	
 }
