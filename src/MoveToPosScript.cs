@@ -979,7 +979,7 @@ MoveToPosScript
 				
 				for( int i = 0 ; i < m_ExtrapolNumber  ; ++i ) {
 					
-					var extrapolSphere = (GameObject) GameObject.Find( "ExtrapoSphere" + i );
+					var extrapolSphere = GameObject.Find( "ExtrapoSphere" + i );
 
 					if( extrapolSphere ) {
 					    Color extrapolSphereColor = new Color(0.4f, 1.0f, 0.4f, 1.0f);
@@ -1066,7 +1066,7 @@ MoveToPosScript
 				m_ExtrapolatedFrameData.CopyFrom( m_FrameData );
 				
 				for( int i = 0 ; i < m_ExtrapolNumber  ; ++i ) {
-					var extrapolSphere = (GameObject) GameObject.Find( "ExtrapoSphere" + i );
+					var extrapolSphere = GameObject.Find( "ExtrapoSphere" + i );
 					if( extrapolSphere ) {
 					    Color extrapolSphereColor = new Color(0.4f, 1.0f, 0.4f, 1.0f);
 					    extrapolSphere.renderer.material.color = extrapolSphereColor;
@@ -1097,7 +1097,7 @@ MoveToPosScript
 					m_ExtrapolatedFrameData.CopyFrom( m_FrameData );
 					
 					for( int j = 0 ; j < m_ExtrapolNumber  ; ++j ) {
-						var extrapolSphere = (GameObject) GameObject.Find( "ExtrapoSphere" + j );
+						var extrapolSphere = GameObject.Find( "ExtrapoSphere" + j );
 						if( extrapolSphere ) {
 						    Color extrapolSphereColor = new Color(0.4f, 1.0f, 0.4f, 1.0f);
 						    extrapolSphere.renderer.material.color = extrapolSphereColor;
@@ -1133,20 +1133,20 @@ MoveToPosScript
 					}
 					else if( m_FrameData.m_Speed == 0.0f ) {
 						
-						if( m_FrameData.m_RotationSpeed > 5.0f * (((2.0f * Mathf.PI) / 360.0f) ) && !m_FrameData.m_TargetReached ) {
+						if( m_FrameData.m_RotationSpeed > 5.0f * Mathf.Deg2Rad && !m_FrameData.m_TargetReached ) {
 							if( Vector3.Angle( lastHeading, transform.right ) >= 90.0f ) {  
-								if( m_FrameData.m_RotationSpeed > ((2.0f * Mathf.PI) / 360.0f) * m_AngleRotationSurPlace2 ) {
+								if( m_FrameData.m_RotationSpeed > Mathf.Deg2Rad * m_AngleRotationSurPlace2 ) {
 									anim.CrossFade( "Rotation_R120", 0.3f );
 								}
-								else if( m_FrameData.m_RotationSpeed > ((2.0f * Mathf.PI) / 360.0f) * m_AngleRotationSurPlace1 ) {
+								else if( m_FrameData.m_RotationSpeed > Mathf.Deg2Rad * m_AngleRotationSurPlace1 ) {
 									anim.CrossFade( "Rotation_R60", 0.3f );
 								}
 							}
 							else {
-								if( m_FrameData.m_RotationSpeed > ((2.0f * Mathf.PI) / 360.0f) * m_AngleRotationSurPlace2 ) {
+								if( m_FrameData.m_RotationSpeed > Mathf.Deg2Rad * m_AngleRotationSurPlace2 ) {
 									anim.CrossFade( "Rotation_L120", 0.3f );
 								}
-								else if( m_FrameData.m_RotationSpeed > ((2.0f * Mathf.PI) / 360.0f) * m_AngleRotationSurPlace1 ) {
+								else if( m_FrameData.m_RotationSpeed > Mathf.Deg2Rad * m_AngleRotationSurPlace1 ) {
 									anim.CrossFade( "Rotation_L60", 0.3f );
 								}
 							}
@@ -1214,11 +1214,11 @@ MoveToPosScript
 				m_TotalDistance += m_FrameData.m_Speed * Time.deltaTime;
 				
 				if (m_UseEndurance) {
-					bool wasArrivedStill = m_HorseEndurance > 0.0f;
+					bool hadEndurance = m_HorseEndurance > 0.0f;
 					m_HorseEndurance -= m_FrameData.m_Speed * Time.deltaTime;
 					m_HorseEndurance = Mathf.Max( m_HorseEndurance, 0.0f );
 					
-					if( wasArrivedStill && m_HorseEndurance == 0.0f ) {
+					if( hadEndurance && m_HorseEndurance == 0.0f ) {
 						Object[] missions = Object.FindObjectsOfType( typeof(ObjectivesManagerScript) );
 						foreach( ObjectivesManagerScript script in missions ) {
 							script.BroadcastMessage( "EnduranceDepleted" );
@@ -1234,7 +1234,7 @@ MoveToPosScript
 			if( !m_FrameData.m_TargetReached ) {
 			
 				float
-				angle = UpdateHeading2Dnew();
+				turnResult = UpdateHeading2Dnew();
 				
 				Transform
 				trs = transform;
@@ -1243,18 +1243,18 @@ MoveToPosScript
 				
 				transform.position = trs.position;
 				
-				if( angle >= 0.0f ) { // normal or long distance
+				if( turnResult >= 0.0f ) { // normal or long distance
 
 					Vector3 distance = m_TargetPos[0] - transform.position;
 					distance.y = 0.0f;
 					
 					float euclidDistance = distance.magnitude;
 					
-					float remainingBrakingPeriod = (m_FullSpeed - m_MinSpeed) / m_TimeToStop;
-					float remainingBrakingDistance = (m_FrameData.m_Speed - m_MinSpeed) / remainingBrakingPeriod;
+					float brakingDeceleration = (m_FullSpeed - m_MinSpeed) / m_TimeToStop;
+					float remainingBrakingTime = (m_FrameData.m_Speed - m_MinSpeed) / brakingDeceleration;
 
-					if( euclidDistance < remainingBrakingDistance * m_FrameData.m_Speed ) {
-						angle = 0.0f;
+					if( euclidDistance < remainingBrakingTime * m_FrameData.m_Speed ) {
+						turnResult = 0.0f;
 						if( m_FrameData.m_Speed * Time.deltaTime > euclidDistance ) {
 							m_FrameData.m_TargetReached = true;
 						}
@@ -1264,7 +1264,7 @@ MoveToPosScript
 					}
 				}
 				
-				if( angle <= 0.0f ) {
+				if( turnResult <= 0.0f ) {
 					DecreaseSpeed( Time.deltaTime, 0.0f, ref m_FrameData.m_Speed );
 				}
 				else {
@@ -1512,9 +1512,9 @@ MoveToPosScript
 					// start fading
 					m_FrameData.m_RefusalFadeOut = true;
 					
-					Object[] cams = Object.FindObjectsOfType( typeof(InGameGUIScript) );
-					foreach( InGameGUIScript cam in cams ) {
-						cam.FadeOutOfCinematic();
+					Object[] guis = Object.FindObjectsOfType( typeof(InGameGUIScript) );
+					foreach( InGameGUIScript gui in guis ) {
+						gui.FadeOutOfCinematic();
 					}				
 				} else if( inFrameData.m_Speed == 0.0f &&
 				           inFrameData.m_RefusalTeleportWait &&
@@ -1546,9 +1546,9 @@ MoveToPosScript
 					
 					if( realMove ) {
 						
-						Object[] cams = Object.FindObjectsOfType( typeof(InGameGUIScript) );
-						foreach( InGameGUIScript cam in cams ) {
-							cam.FadeInToGame();
+						Object[] guis = Object.FindObjectsOfType( typeof(InGameGUIScript) );
+						foreach( InGameGUIScript gui in guis ) {
+							gui.FadeInToGame();
 						}
 
                         m_FrameData.m_TargetReached = true;							
@@ -1766,12 +1766,12 @@ MoveToPosScript
 		dir.Normalize();
 		
 		int
-		m_TexWidth = collTex.width;
+		texWidth = collTex.width;
 		int
-		m_TexHeight = collTex.height;
+		texHeight = collTex.height;
 		
-		float offsetW = 0.5f / ( float )m_TexWidth;
-		float offsetH = 0.5f / ( float )m_TexHeight;
+		float offsetW = 0.5f / ( float )texWidth;
+		float offsetH = 0.5f / ( float )texHeight;
 		
 		float raycastOffset = 1.5f;
 		
@@ -1815,12 +1815,12 @@ MoveToPosScript
 	InTextureCollision( Vector3 inPosition )
 	{
 		int
-		m_TexWidth = collTex.width;
+		texWidth = collTex.width;
 		int
-		m_TexHeight = collTex.height;
+		texHeight = collTex.height;
 		
-		float offsetW = 0.5f / ( float )m_TexWidth;
-		float offsetH = 0.5f / ( float )m_TexHeight;
+		float offsetW = 0.5f / ( float )texWidth;
+		float offsetH = 0.5f / ( float )texHeight;
 		
 		Vector3 pos = inPosition;
 		
@@ -1987,9 +1987,9 @@ MoveToPosScript
 	{
 		Object[] speed_missions = Object.FindObjectsOfType( typeof(MissionScript) );
 		m_SpeedFactor = 0.3f;
-		foreach( MissionScript script2 in speed_missions )
+		foreach( MissionScript missionScript in speed_missions )
 		{
-			script2.BroadcastMessage( "SetSpeedFactor", m_SpeedFactor );
+			missionScript.BroadcastMessage( "SetSpeedFactor", m_SpeedFactor );
 		}		
 	}
 	
