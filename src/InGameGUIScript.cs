@@ -178,12 +178,12 @@ public class InGameGUIScript : PageInterface
     /// is added while popping and subtracted while unpoping. Example: with a start of 5.0,
     /// Timer(0.2f) gives 5.2 on the way in and 4.8 on the way out.
     /// </summary>
-    public float Timer(float m_AnimOffset)
+    public float Timer(float offset)
     {
       if (m_Unpoping)
-        return m_AnimTimer - m_AnimOffset;
+        return m_AnimTimer - offset;
       else
-        return m_AnimTimer + m_AnimOffset;
+        return m_AnimTimer + offset;
     }
     
     /// <summary>
@@ -973,7 +973,7 @@ public class InGameGUIScript : PageInterface
     
     // Clears the icon caches so that RenderUnlockedGear loads each reward icon afresh in this
     // scene.
-    for (int i = 0; i < 3; i++)
+    for (int i = 0; i < m_UnlockedItemsTexture.Length; i++)
     {
       m_UnlockedItemsTexture[i] = null;
       m_UnlockedSub1Texture[i] = null;
@@ -1439,10 +1439,10 @@ public class InGameGUIScript : PageInterface
       Rect textBackground = new Rect(20, 30, 374, 412);
       DrawTexture(textBackground, m_Dialog1_Texture, m_Tutorial.Timer(0.0f), m_Tutorial.Unpoping());
       
-      GUIStyle nextStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
+      GUIStyle dialogStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
       
       Rect subTutorialText = new Rect(30, 210, 354, 230);
-      DrawBox(subTutorialText, LocalizationManager.instance.GetString(m_Tutorial_Text), m_Tutorial.Timer(0.0f), m_Tutorial.Unpoping(), nextStyle);
+      DrawBox(subTutorialText, LocalizationManager.instance.GetString(m_Tutorial_Text), m_Tutorial.Timer(0.0f), m_Tutorial.Unpoping(), dialogStyle);
 
       Rect validBtn_Rect = new Rect(194, 447, 200, 50);
       if ((DrawButton(validBtn_Rect, LocalizationManager.instance.GetString("GUI_CONTINUE"), m_Tutorial.Timer(0.2f), m_Tutorial.Unpoping()) && !m_Tutorial.Unpoping()) || Input.GetKeyUp(KeyCode.Escape))
@@ -1568,7 +1568,7 @@ public class InGameGUIScript : PageInterface
       
       int containerOffset = m_Picking.Active(m_Timer) ? 110 : 0;
       
-      Rect pickingBackground = new Rect(m_ScreenXMax - 245, booingOffset + containerOffset, 245, 94);
+      Rect pickingBackground = new Rect(m_ScreenXMax - 245, 20 + containerOffset, 245, 94);
       DrawTexture(pickingBackground, m_PersistantPicking_Texture, m_PersistantPicking.Timer(0.0f), m_PersistantPicking.Unpoping());
       
       Rect pickingAlyce = new Rect(m_ScreenXMax - 130 - m_PersistantBooingOffset, 39  + containerOffset - m_PersistantBooingOffset, 48 + m_PersistantBooingOffset * 2, 60 + m_PersistantBooingOffset * 2);
@@ -1624,13 +1624,13 @@ public class InGameGUIScript : PageInterface
       
       if (m_PersistantExplorationCountryIndex == 0)
       {
-        Rect pickingBackground = new Rect(m_ScreenXMax - 441, booingOffset + containerOffset, 441, 94);
-        DrawTexture(pickingBackground, m_PersistantExploration_Texture, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+        Rect explorationBackground = new Rect(m_ScreenXMax - 441, 20 + containerOffset, 441, 94);
+        DrawTexture(explorationBackground, m_PersistantExploration_Texture, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
       }
       else
       {
-        Rect pickingBackground = new Rect(m_ScreenXMax - 334, booingOffset + containerOffset, 334, 95);
-        DrawTexture(pickingBackground, m_PersistantExploration_Texture, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+        Rect explorationBackground = new Rect(m_ScreenXMax - 334, 20 + containerOffset, 334, 95);
+        DrawTexture(explorationBackground, m_PersistantExploration_Texture, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
       }
       
       // Each discovered place draws its icon at a position that depends on the layout.
@@ -1638,13 +1638,13 @@ public class InGameGUIScript : PageInterface
       {
         if (m_PersistantExplorationCountryIndex == 0)
         {
-          Rect pickingAlyce = new Rect(m_ScreenXMax - 419, 54 + containerOffset, 106, 49);
-          DrawTexture(pickingAlyce, m_PersistantExplorationObject_Texture1, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+          Rect explorationAlyce = new Rect(m_ScreenXMax - 419, 54 + containerOffset, 106, 49);
+          DrawTexture(explorationAlyce, m_PersistantExplorationObject_Texture1, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
         }
         else
         {
-          Rect pickingAlyce = new Rect(m_ScreenXMax - 308, 44 + containerOffset, 80, 67);
-          DrawTexture(pickingAlyce, m_PersistantExplorationObject_Texture1, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+          Rect explorationAlyce = new Rect(m_ScreenXMax - 308, 44 + containerOffset, 80, 67);
+          DrawTexture(explorationAlyce, m_PersistantExplorationObject_Texture1, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
         }
       }
       
@@ -1652,13 +1652,13 @@ public class InGameGUIScript : PageInterface
       {
         if (m_PersistantExplorationCountryIndex == 0)
         {
-          Rect pickingAlyce = new Rect(m_ScreenXMax - 198, 50 + containerOffset, 101, 59);
-          DrawTexture(pickingAlyce, m_PersistantExplorationObject_Texture2, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+          Rect explorationAlyce = new Rect(m_ScreenXMax - 198, 50 + containerOffset, 101, 59);
+          DrawTexture(explorationAlyce, m_PersistantExplorationObject_Texture2, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
         }
         else
         {
-          Rect pickingAlyce = new Rect(m_ScreenXMax - 214, 45 + containerOffset, 70, 53);
-          DrawTexture(pickingAlyce, m_PersistantExplorationObject_Texture2, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+          Rect explorationAlyce = new Rect(m_ScreenXMax - 214, 45 + containerOffset, 70, 53);
+          DrawTexture(explorationAlyce, m_PersistantExplorationObject_Texture2, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
         }        
       }
       
@@ -1666,13 +1666,13 @@ public class InGameGUIScript : PageInterface
       {
         if (m_PersistantExplorationCountryIndex == 0)
         {
-          Rect pickingAlyce = new Rect(m_ScreenXMax - 307, 32 + containerOffset, 104, 74);
-          DrawTexture(pickingAlyce, m_PersistantExplorationObject_Texture3, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+          Rect explorationAlyce = new Rect(m_ScreenXMax - 307, 32 + containerOffset, 104, 74);
+          DrawTexture(explorationAlyce, m_PersistantExplorationObject_Texture3, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
         }
         else
         {
-          Rect pickingAlyce = new Rect(m_ScreenXMax - 130, 35 + containerOffset, 54, 77);
-          DrawTexture(pickingAlyce, m_PersistantExplorationObject_Texture3, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
+          Rect explorationAlyce = new Rect(m_ScreenXMax - 130, 35 + containerOffset, 54, 77);
+          DrawTexture(explorationAlyce, m_PersistantExplorationObject_Texture3, m_PersistantExploration.Timer(0.0f), m_PersistantExploration.Unpoping());
         }        
       }
       
@@ -1721,8 +1721,8 @@ public class InGameGUIScript : PageInterface
         // the gauge.
         DrawTexture(background, m_EnduranceBackCarott_Texture, m_Endurance.Timer(0.05f * (i + 1)), m_Endurance.Unpoping());
         
-        Rect joueur = new Rect (16, 121 + 56 * i, 23, 56);
-        DrawTexture(joueur, m_EnduranceCarott_Texture, m_Endurance.Timer(0.05f * (i + 1)), m_Endurance.Unpoping());
+        Rect carrot = new Rect (16, 121 + 56 * i, 23, 56);
+        DrawTexture(carrot, m_EnduranceCarott_Texture, m_Endurance.Timer(0.05f * (i + 1)), m_Endurance.Unpoping());
       }
       
       // Hider
@@ -1845,8 +1845,8 @@ public class InGameGUIScript : PageInterface
       Rect background = new Rect(0, 20, 214, 48);
       DrawTexture(background, m_ElapsedTime_Texture, m_ReferenceTime.Timer(0.4f), m_ReferenceTime.Unpoping());
       
-      Rect text = new Rect(0, 20, 214, 48);
-      DrawBox(text, GetFormattedTime(m_ReferenceTime_Value), m_ReferenceTime.Timer(0.4f), m_ReferenceTime.Unpoping(), null);
+      Rect textRect = new Rect(0, 20, 214, 48);
+      DrawBox(textRect, GetFormattedTime(m_ReferenceTime_Value), m_ReferenceTime.Timer(0.4f), m_ReferenceTime.Unpoping(), null);
     }
     
     if (m_EliminationTime.Active(m_Timer))
@@ -1854,8 +1854,8 @@ public class InGameGUIScript : PageInterface
       Rect background = new Rect(0, 70, 214, 48);
       DrawTexture(background, m_ElapsedTime_Texture, m_EliminationTime.Timer(0.4f), m_EliminationTime.Unpoping());
       
-      Rect text = new Rect(0, 70, 214, 48);
-      DrawBox(text, GetFormattedTime(m_EliminationTime_Value), m_EliminationTime.Timer(0.4f), m_EliminationTime.Unpoping(), null);
+      Rect textRect = new Rect(0, 70, 214, 48);
+      DrawBox(textRect, GetFormattedTime(m_EliminationTime_Value), m_EliminationTime.Timer(0.4f), m_EliminationTime.Unpoping(), null);
     }
     
     if (m_ElapsedTime.Active(m_Timer))
@@ -1867,12 +1867,12 @@ public class InGameGUIScript : PageInterface
       if (m_ElapsedTime_Value > m_ReferenceTime_Value)
       {
         GUIStyle red = new GUIStyle(GUI.skin.GetStyle("RedText"));
-        Rect text = new Rect(0, 120, 214, 48);
-        DrawBox(text, GetFormattedTime(m_ElapsedTime_Value), m_ElapsedTime.Timer(0.6f), m_ElapsedTime.Unpoping(), red);
+        Rect textRect = new Rect(0, 120, 214, 48);
+        DrawBox(textRect, GetFormattedTime(m_ElapsedTime_Value), m_ElapsedTime.Timer(0.6f), m_ElapsedTime.Unpoping(), red);
       }else
       {
-        Rect text = new Rect(0, 120, 214, 48);
-        DrawBox(text, GetFormattedTime(m_ElapsedTime_Value), m_ElapsedTime.Timer(0.6f), m_ElapsedTime.Unpoping(), null);
+        Rect textRect = new Rect(0, 120, 214, 48);
+        DrawBox(textRect, GetFormattedTime(m_ElapsedTime_Value), m_ElapsedTime.Timer(0.6f), m_ElapsedTime.Unpoping(), null);
       }
     }
     return PageResult.Idle;
@@ -2082,11 +2082,11 @@ public class InGameGUIScript : PageInterface
       // previous Bronze and last Silver give earned Silver, so silver flashes and bronze is drawn
       // still.
       MissionScript.Medal earnedMedals = (m_PersistantPickingLastMedal < m_PersistantPickingPreviousMedal) ? m_PersistantPickingPreviousMedal : m_PersistantPickingLastMedal;
-      MissionScript.Medal displayFlashMedals = m_PersistantPickingPreviousMedal;
+      MissionScript.Medal previousMedal = m_PersistantPickingPreviousMedal;
       
       if (earnedMedals >= MissionScript.Medal.Gold) 
       {
-        if (displayFlashMedals < MissionScript.Medal.Gold && earnedMedals == MissionScript.Medal.Gold) {
+        if (previousMedal < MissionScript.Medal.Gold && earnedMedals == MissionScript.Medal.Gold) {
           Rect medalGold = new Rect(m_ScreenXMax - 192 - m_FlashOffset / 2, m_ScreenYMax - yOffset - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
           DrawTexture( medalGold, m_PickingGold_Texture, animGroup.Timer(0.0f), animGroup.Unpoping()); 
         }else {
@@ -2096,7 +2096,7 @@ public class InGameGUIScript : PageInterface
       }
       if (earnedMedals >= MissionScript.Medal.Silver)
       {
-        if (displayFlashMedals < MissionScript.Medal.Silver && earnedMedals == MissionScript.Medal.Silver) {
+        if (previousMedal < MissionScript.Medal.Silver && earnedMedals == MissionScript.Medal.Silver) {
           Rect medalSilver = new Rect(m_ScreenXMax - 293 - m_FlashOffset / 2, m_ScreenYMax - yOffset - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset );
           DrawTexture( medalSilver, m_PickingSilver_Texture, animGroup.Timer(0.0f), animGroup.Unpoping()); 
         }else {
@@ -2106,7 +2106,7 @@ public class InGameGUIScript : PageInterface
       }
       if (earnedMedals >= MissionScript.Medal.Bronze)
       {
-        if (displayFlashMedals < MissionScript.Medal.Bronze && earnedMedals == MissionScript.Medal.Bronze) {
+        if (previousMedal < MissionScript.Medal.Bronze && earnedMedals == MissionScript.Medal.Bronze) {
           Rect medalBronze = new Rect(m_ScreenXMax - 394 - m_FlashOffset / 2, m_ScreenYMax - yOffset - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
           DrawTexture( medalBronze, m_PickingBronze_Texture, animGroup.Timer(0.0f), animGroup.Unpoping()); 
         }else {
@@ -2124,8 +2124,8 @@ public class InGameGUIScript : PageInterface
       // Nothing is drawn when no place has been found, not even the row background.
       if (m_PersistantExplorationLocations[0] == true || m_PersistantExplorationLocations[1] == true || m_PersistantExplorationLocations[2] == true)
       {
-        Rect classementPick = new Rect(m_ScreenXMax - 550, m_ScreenYMax - yOffset - 13, 415, 85);
-        DrawTexture(classementPick, m_Classement_PersExplo_Texture, animGroup.Timer(0.0f), animGroup.Unpoping());
+        Rect classementExplo = new Rect(m_ScreenXMax - 550, m_ScreenYMax - yOffset - 13, 415, 85);
+        DrawTexture(classementExplo, m_Classement_PersExplo_Texture, animGroup.Timer(0.0f), animGroup.Unpoping());
         
         if (m_PersistantExplorationLocations[0])
         {
@@ -2172,11 +2172,11 @@ public class InGameGUIScript : PageInterface
         // Unlike the picking rows, only the single best exploration medal is drawn, in one slot at
         // the row's left.
         MissionScript.Medal earnedMedals = (m_PersistantExplorationLastMedal < m_PersistantExplorationPreviousMedal) ? m_PersistantExplorationPreviousMedal : m_PersistantExplorationLastMedal;
-        MissionScript.Medal displayFlashMedals = m_PersistantExplorationPreviousMedal;
+        MissionScript.Medal previousMedal = m_PersistantExplorationPreviousMedal;
         
         if (earnedMedals >= MissionScript.Medal.Gold) 
         {
-          if (displayFlashMedals < MissionScript.Medal.Gold && earnedMedals == MissionScript.Medal.Gold) {
+          if (previousMedal < MissionScript.Medal.Gold && earnedMedals == MissionScript.Medal.Gold) {
             Rect medalGold = new Rect(m_ScreenXMax - 522 - m_FlashOffset / 2, m_ScreenYMax - yOffset + 10 - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
             DrawTexture( medalGold, m_PickingGold_Texture, animGroup.Timer(0.0f), animGroup.Unpoping()); 
           }else {
@@ -2186,7 +2186,7 @@ public class InGameGUIScript : PageInterface
         }
         else if (earnedMedals >= MissionScript.Medal.Silver)
         {
-          if (displayFlashMedals < MissionScript.Medal.Silver && earnedMedals == MissionScript.Medal.Silver) {
+          if (previousMedal < MissionScript.Medal.Silver && earnedMedals == MissionScript.Medal.Silver) {
             Rect medalSilver = new Rect(m_ScreenXMax - 522 - m_FlashOffset / 2, m_ScreenYMax - yOffset + 10 - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset );
             DrawTexture( medalSilver, m_PickingSilver_Texture, animGroup.Timer(0.0f), animGroup.Unpoping()); 
           }else {
@@ -2196,7 +2196,7 @@ public class InGameGUIScript : PageInterface
         }
         else if (earnedMedals >= MissionScript.Medal.Bronze)
         {
-          if (displayFlashMedals < MissionScript.Medal.Bronze && earnedMedals == MissionScript.Medal.Bronze) {
+          if (previousMedal < MissionScript.Medal.Bronze && earnedMedals == MissionScript.Medal.Bronze) {
             Rect medalBronze = new Rect(m_ScreenXMax - 522 - m_FlashOffset / 2, m_ScreenYMax - yOffset + 10 - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
             DrawTexture( medalBronze, m_PickingBronze_Texture, animGroup.Timer(0.0f), animGroup.Unpoping()); 
           }else {
@@ -2232,11 +2232,11 @@ public class InGameGUIScript : PageInterface
       DrawTexture(bossRect, m_Boss_Texture, m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping());
     }
     
-    GUIStyle nextStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
+    GUIStyle dialogStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
     
     // Overlay dialog text
     Rect subGameText = new Rect(30, 210, 354, 230);
-    DrawBox(subGameText, LocalizationManager.instance.GetString("DIAL_" + missionName + "_DEBUT"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), nextStyle);
+    DrawBox(subGameText, LocalizationManager.instance.GetString("DIAL_" + missionName + "_DEBUT"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), dialogStyle);
     
     // Rows stack upward from 357 pixels above the bottom of the screen, one every 100 pixels.
     int yOffset = 357;
@@ -2244,33 +2244,33 @@ public class InGameGUIScript : PageInterface
      
     if (m_ShowCompetitionObjectives)
     {
-     GUIStyle widenStyle = new GUIStyle(GUI.skin.GetStyle("WhiteText"));
+     GUIStyle whiteStyle = new GUIStyle(GUI.skin.GetStyle("WhiteText"));
      Rect classement = new Rect(m_ScreenXMax - 500, m_ScreenYMax - 742, 441, 742);
      DrawTexture(classement, m_Classement_Texture, m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping());
       
       // Header bar
-      Rect close = new Rect(m_ScreenXMax - 490, m_ScreenYMax - 695, 100, 70);
-      DrawBox(close, LocalizationManager.instance.GetString("REWARD_COMPET_PLACE"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), widenStyle);
+      Rect placeHeader = new Rect(m_ScreenXMax - 490, m_ScreenYMax - 695, 100, 70);
+      DrawBox(placeHeader, LocalizationManager.instance.GetString("REWARD_COMPET_PLACE"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), whiteStyle);
       Rect concurrentName = new Rect(m_ScreenXMax - 380, m_ScreenYMax - 695, 150, 70);
-      DrawBox(concurrentName, LocalizationManager.instance.GetString("REWARD_COMPET_CONCURRENT"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), nextStyle);
+      DrawBox(concurrentName, LocalizationManager.instance.GetString("REWARD_COMPET_CONCURRENT"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), dialogStyle);
       Rect timeScore = new Rect(m_ScreenXMax - 210, m_ScreenYMax - 695, 100, 70);
-      DrawBox(timeScore, LocalizationManager.instance.GetString("REWARD_COMPET_PENALITE"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), widenStyle);
+      DrawBox(timeScore, LocalizationManager.instance.GetString("REWARD_COMPET_PENALITE"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), whiteStyle);
       
       
       int height = 597; // 663 first line 65 - 22 spacing
 
       // Lists the five stored competitors 66 pixels apart. The player is not inserted here, only
       // on the end screen.
-      for(int i=0; i<5; i++)
+      for(int i=0; i<m_CompetitionScore.Length; i++)
       {
         Rect positionNumber = new Rect(m_ScreenXMax - 480, m_ScreenYMax - height, 50, 50);
-        DrawBox(positionNumber, (i + 1).ToString(), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), widenStyle);
+        DrawBox(positionNumber, (i + 1).ToString(), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), whiteStyle);
         
         Rect concurrentName1 = new Rect(m_ScreenXMax - 370, m_ScreenYMax - height, 170, 50);
-        DrawBox(concurrentName1, m_CompetitionName[i], m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), nextStyle);
+        DrawBox(concurrentName1, m_CompetitionName[i], m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), dialogStyle);
         
         Rect timeScore1 = new Rect(m_ScreenXMax - 170, m_ScreenYMax - height, 80, 50);
-        DrawBox(timeScore1, m_CompetitionScore[i].ToString("d3"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), widenStyle);
+        DrawBox(timeScore1, m_CompetitionScore[i].ToString("d3"), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), whiteStyle);
         
         height -= 66;
       }
@@ -2282,7 +2282,7 @@ public class InGameGUIScript : PageInterface
       
       // Your best time:
       Rect footer = new Rect(m_ScreenXMax - 495, m_ScreenYMax - 154, 200, 120);
-      DrawBox(footer, LocalizationManager.instance.GetString("REWARD_COMPET_TEMPS_REF") + "\n" + GetFormattedTime(m_ReferenceTime_Value), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), nextStyle);
+      DrawBox(footer, LocalizationManager.instance.GetString("REWARD_COMPET_TEMPS_REF") + "\n" + GetFormattedTime(m_ReferenceTime_Value), m_StartScreen.Timer(0.0f), m_StartScreen.Unpoping(), dialogStyle);
       if (earnedMedals >= MissionScript.Medal.Bronze)
       {
           Rect footerBronze = new Rect(m_ScreenXMax - 277, m_ScreenYMax - 117, 40, 40);
@@ -2375,31 +2375,31 @@ public class InGameGUIScript : PageInterface
         DrawTexture(bossRect, m_Boss_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
       }
       
-      GUIStyle nextStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
+      GUIStyle dialogStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
       
       // Overlay dialog text
       if (m_ComingFromMenu)
       {
         Rect subGameText = new Rect(30, 210, 354, 230);
-        DrawBox(subGameText, LocalizationManager.instance.GetString("DIAL_" + missionName + "_DEBUT"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+        DrawBox(subGameText, LocalizationManager.instance.GetString("DIAL_" + missionName + "_DEBUT"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
       }
       else if (m_EndScreenStep == 1)
       {
         // Step 1 text: %PIECEREWARD% in the localized string is replaced with the money amount.
         string messageReward = (!m_MoneyRewardOnly) ? LocalizationManager. instance.GetString("REWARD_DEBLOCAGE_ITEMS") : LocalizationManager. instance.GetString("REWARD_DEBLOCAGE_PIECES");
-        string myString = messageReward.Replace("%PIECEREWARD%", m_MoneyReward.ToString());
+        string rewardText = messageReward.Replace("%PIECEREWARD%", m_MoneyReward.ToString());
         Rect subEndText = new Rect(30, 210, 354, 230);
-        DrawBox(subEndText, myString, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+        DrawBox(subEndText, rewardText, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
       }
       else if (m_EndMessageSet)
       {
         Rect subEndText = new Rect(30, 210, 354, 230);
-        DrawBox(subEndText, m_EndMessage, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+        DrawBox(subEndText, m_EndMessage, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
       }
       else
       {
         Rect subEndText = new Rect(30, 210, 354, 230);
-        DrawBox(subEndText, LocalizationManager.instance.GetString("DIAL_" + missionName + "_FIN"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+        DrawBox(subEndText, LocalizationManager.instance.GetString("DIAL_" + missionName + "_FIN"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
       }
       
       
@@ -2408,16 +2408,16 @@ public class InGameGUIScript : PageInterface
       
       if (m_ShowCompetitionObjectives)
       {
-      GUIStyle widenStyle = new GUIStyle(GUI.skin.GetStyle("WhiteText"));
+      GUIStyle whiteStyle = new GUIStyle(GUI.skin.GetStyle("WhiteText"));
       Rect classement = new Rect(m_ScreenXMax - 530, m_ScreenYMax - 742, 441, 742);
       DrawTexture(classement, m_Classement_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
         // Header bar
-        Rect close = new Rect(m_ScreenXMax - 520, m_ScreenYMax - 695, 100, 70);
-        DrawBox(close, LocalizationManager.instance.GetString("REWARD_COMPET_PLACE"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+        Rect placeHeader = new Rect(m_ScreenXMax - 520, m_ScreenYMax - 695, 100, 70);
+        DrawBox(placeHeader, LocalizationManager.instance.GetString("REWARD_COMPET_PLACE"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
         Rect concurrentName = new Rect(m_ScreenXMax - 410, m_ScreenYMax - 695, 150, 70);
-        DrawBox(concurrentName, LocalizationManager.instance.GetString("REWARD_COMPET_CONCURRENT"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+        DrawBox(concurrentName, LocalizationManager.instance.GetString("REWARD_COMPET_CONCURRENT"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
         Rect timeScore = new Rect(m_ScreenXMax - 240, m_ScreenYMax - 695, 100, 70);
-        DrawBox(timeScore, LocalizationManager.instance.GetString("REWARD_COMPET_PENALITE"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+        DrawBox(timeScore, LocalizationManager.instance.GetString("REWARD_COMPET_PENALITE"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
         
         int height = 597; // 663 first line 65 - 22 spacing
         
@@ -2448,19 +2448,19 @@ public class InGameGUIScript : PageInterface
             // On step 1 the reward icons are placed at the player's row height.
             RenderEndScreenEarnings(height);
             Rect playerPositionNumber = new Rect(m_ScreenXMax - 510, m_ScreenYMax - height, 50, 50);
-            DrawBox(playerPositionNumber, playerPosition.ToString(), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+            DrawBox(playerPositionNumber, playerPosition.ToString(), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
             
             Rect playerName = new Rect(m_ScreenXMax - 400, m_ScreenYMax - height, 170, 50);
-            DrawBox(playerName, LocalizationManager.instance.GetString("PLAYERNAME_ONLY"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+            DrawBox(playerName, LocalizationManager.instance.GetString("PLAYERNAME_ONLY"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
             if (m_PenaltyCounter_Penalty == 1000)
             {
               Rect playerTimeScore = new Rect(m_ScreenXMax - 200, m_ScreenYMax - height, 80, 50);
-              DrawBox(playerTimeScore, "-", m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+              DrawBox(playerTimeScore, "-", m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
             }
             else
             {
               Rect playerTimeScore = new Rect(m_ScreenXMax - 200, m_ScreenYMax - height, 80, 50);
-              DrawBox(playerTimeScore, m_PenaltyCounter_Penalty.ToString("d3"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+              DrawBox(playerTimeScore, m_PenaltyCounter_Penalty.ToString("d3"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
             }
             
             playerY = height;
@@ -2470,16 +2470,16 @@ public class InGameGUIScript : PageInterface
               height -= 22;
           }
           
-          if (playerArrayPosition < 5)
+          if (playerArrayPosition < m_CompetitionScore.Length)
           {
             Rect positionNumber = new Rect(m_ScreenXMax - 510, m_ScreenYMax - height, 50, 50);
-            DrawBox(positionNumber, playerPosition.ToString(), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+            DrawBox(positionNumber, playerPosition.ToString(), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
             
             Rect concurrentName1 = new Rect(m_ScreenXMax - 400, m_ScreenYMax - height, 170, 50);
-            DrawBox(concurrentName1, m_CompetitionName[playerArrayPosition], m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+            DrawBox(concurrentName1, m_CompetitionName[playerArrayPosition], m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
             
             Rect timeScore1 = new Rect(m_ScreenXMax - 200, m_ScreenYMax - height, 80, 50);
-            DrawBox(timeScore1, m_CompetitionScore[playerArrayPosition].ToString("d3"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), widenStyle);
+            DrawBox(timeScore1, m_CompetitionScore[playerArrayPosition].ToString("d3"), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), whiteStyle);
             
             height -= 66;
             playerPosition++;
@@ -2494,11 +2494,11 @@ public class InGameGUIScript : PageInterface
         // Place 1 gives 6, place 2 gives 5, place 3 gives 4, and any lower place gives 3. The
         // value is cast to Medal and compared with the Bronze, Silver and Gold members below.
         MissionScript.Medal earnedMedals = (MissionScript.Medal)( (place > 3) ? 3 : (6 - place) + 1);
-        MissionScript.Medal displayFlashMedals = m_MissionPreviousMedal;
+        MissionScript.Medal previousMedal = m_MissionPreviousMedal;
         
         
         Rect footer = new Rect(m_ScreenXMax - 525, m_ScreenYMax - 154, 200, 120);
-        DrawBox(footer, LocalizationManager.instance.GetString("REWARD_COMPET_TEMPS_JOUEUSE") + "\n" + GetFormattedTime(m_ElapsedTime_Value), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), nextStyle);
+        DrawBox(footer, LocalizationManager.instance.GetString("REWARD_COMPET_TEMPS_JOUEUSE") + "\n" + GetFormattedTime(m_ElapsedTime_Value), m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping(), dialogStyle);
 
         // The earned medal flashes. The other medals are drawn still when they are below the
         // earned one or were already held before; gold is drawn still only when it was previously
@@ -2508,7 +2508,7 @@ public class InGameGUIScript : PageInterface
           Rect medalBronze = new Rect(m_ScreenXMax - 307 - m_FlashOffset / 2, m_ScreenYMax - 117 - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
           DrawTexture(medalBronze, m_PickingBronze_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
         }
-        else if (earnedMedals > MissionScript.Medal.Bronze || displayFlashMedals >= MissionScript.Medal.Bronze)
+        else if (earnedMedals > MissionScript.Medal.Bronze || previousMedal >= MissionScript.Medal.Bronze)
         {
           Rect medalBronze = new Rect(m_ScreenXMax - 307, m_ScreenYMax - 117, 40, 40);
           DrawTexture(medalBronze, m_PickingBronze_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
@@ -2519,7 +2519,7 @@ public class InGameGUIScript : PageInterface
           Rect medalSilver = new Rect(m_ScreenXMax - 242 - m_FlashOffset / 2, m_ScreenYMax - 117 - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
           DrawTexture(medalSilver, m_PickingSilver_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
         }
-        else if (earnedMedals > MissionScript.Medal.Silver || displayFlashMedals >= MissionScript.Medal.Silver)
+        else if (earnedMedals > MissionScript.Medal.Silver || previousMedal >= MissionScript.Medal.Silver)
         {
           Rect medalSilver = new Rect(m_ScreenXMax - 242, m_ScreenYMax - 117, 40, 40);
           DrawTexture(medalSilver, m_PickingSilver_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
@@ -2530,7 +2530,7 @@ public class InGameGUIScript : PageInterface
           Rect medalGold = new Rect(m_ScreenXMax - 177 - m_FlashOffset / 2, m_ScreenYMax - 117 - m_FlashOffset / 2, 40 + m_FlashOffset, 40 + m_FlashOffset);
           DrawTexture(medalGold, m_PickingGold_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
         }
-        else if (displayFlashMedals >= MissionScript.Medal.Gold)
+        else if (previousMedal >= MissionScript.Medal.Gold)
         {
           Rect medalGold = new Rect(m_ScreenXMax - 177, m_ScreenYMax - 117, 40, 40);
           DrawTexture(medalGold, m_PickingGold_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
@@ -2577,17 +2577,17 @@ public class InGameGUIScript : PageInterface
         DrawTexture(bossRect, m_Boss_Texture, m_EndScreen.Timer(0.0f), m_EndScreen.Unpoping());
       }
       
-      GUIStyle nextStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
+      GUIStyle dialogStyle = new GUIStyle(GUI.skin.GetStyle("Dialog"));
       
       // Overlay dialog text
       if (m_EndScreenStep == 2)
       {
         Rect subEndText = new Rect(30, 210, 354, 230);
-        DrawBox(subEndText, m_CharacteristicsGain_Text, m_CharacteristicsGain.Timer(0.0f), m_CharacteristicsGain.Unpoping(), nextStyle);
+        DrawBox(subEndText, m_CharacteristicsGain_Text, m_CharacteristicsGain.Timer(0.0f), m_CharacteristicsGain.Unpoping(), dialogStyle);
       }else
       {
         Rect subEndText = new Rect(30, 210, 354, 230);
-        DrawBox(subEndText, m_CavaliereGain_Text, m_CavaliereGain.Timer(0.0f), m_CavaliereGain.Unpoping(), nextStyle);
+        DrawBox(subEndText, m_CavaliereGain_Text, m_CavaliereGain.Timer(0.0f), m_CavaliereGain.Unpoping(), dialogStyle);
         
         Rect classementCavaliere = new Rect(m_ScreenXMax - 500, m_ScreenYMax - 220, 415, 85);
         DrawTexture(classementCavaliere, m_Classement_Gain_Cavaliere, m_CavaliereGain.Timer(0.0f), m_CavaliereGain.Unpoping());
@@ -2646,8 +2646,8 @@ public class InGameGUIScript : PageInterface
         {
           int posX = m_PetalePosX[5] + i / 5 * 67;
           int posY = m_PetalePosY[5];
-          Rect flowerBase = new Rect(m_ScreenXMax - 398 + posX, m_ScreenYMax - 305 + posY, m_Pistil.width, m_Pistil.height);
-          DrawTexture(flowerBase, m_Pistil, m_CharacteristicsGain.Timer(0.4f + i * 0.1f), m_CharacteristicsGain.Unpoping());
+          Rect flowerPistil = new Rect(m_ScreenXMax - 398 + posX, m_ScreenYMax - 305 + posY, m_Pistil.width, m_Pistil.height);
+          DrawTexture(flowerPistil, m_Pistil, m_CharacteristicsGain.Timer(0.4f + i * 0.1f), m_CharacteristicsGain.Unpoping());
         }
       }
       
@@ -2684,8 +2684,8 @@ public class InGameGUIScript : PageInterface
           {
             int posX = m_PetalePosX[5] + i / 5 * 67 - 18;
             int posY = m_PetalePosY[5] - 18;
-            Rect flowerBase = new Rect(m_ScreenXMax - 398 + posX, m_ScreenYMax - 205 + posY, m_FlowerBase.width, m_FlowerBase.height);
-            DrawTexture(flowerBase, m_PistilCavaliere, m_CharacteristicsGain.Timer(0.4f + i * 0.1f), m_CharacteristicsGain.Unpoping());
+            Rect flowerPistil = new Rect(m_ScreenXMax - 398 + posX, m_ScreenYMax - 205 + posY, m_FlowerBase.width, m_FlowerBase.height);
+            DrawTexture(flowerPistil, m_PistilCavaliere, m_CharacteristicsGain.Timer(0.4f + i * 0.1f), m_CharacteristicsGain.Unpoping());
           }
         }
       }
@@ -2851,8 +2851,8 @@ public class InGameGUIScript : PageInterface
                 }
                 else
                 {
-                  Rect moneyGain = new Rect(m_ScreenXMax - 133, m_ScreenYMax - yOffset - 18, m_MoneyGain_Texture.width, m_MoneyGain_Texture.height);
-                  DrawTexture(moneyGain, m_UnlockBackground, group.Timer(0.0f), group.Unpoping());
+                  Rect unlockBackground = new Rect(m_ScreenXMax - 133, m_ScreenYMax - yOffset - 18, m_MoneyGain_Texture.width, m_MoneyGain_Texture.height);
+                  DrawTexture(unlockBackground, m_UnlockBackground, group.Timer(0.0f), group.Unpoping());
                   
                   Rect itemUnlocked = new Rect(m_ScreenXMax - 133, m_ScreenYMax - yOffset - 18, m_MoneyGain_Texture.width, m_MoneyGain_Texture.height);
                   DrawTexture(itemUnlocked, unlockTex[i], group.Timer(0.0f), group.Unpoping());
@@ -2977,13 +2977,13 @@ public class InGameGUIScript : PageInterface
     Rect confirmRect = new Rect(m_ScreenXMax / 2 - 226, 412, 452, 226);
     DrawTexture(confirmRect, m_Confirm_Texture, m_Confirm.Timer(0.0f), m_Confirm.Unpoping());    
     
-    GUIStyle widenStyle = new GUIStyle(GUI.skin.GetStyle("WhiteText"));
+    GUIStyle whiteStyle = new GUIStyle(GUI.skin.GetStyle("WhiteText"));
     switch(m_ConfirmType)
     {
       case 0:
       
       Rect mainLabelRestart = new Rect(m_ScreenXMax / 2 - 142, 488, 285, 95);
-      DrawBox(mainLabelRestart, LocalizationManager.instance.GetString("GUI_INGAMEMENU_RESTART_CONFIRM"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), widenStyle);
+      DrawBox(mainLabelRestart, LocalizationManager.instance.GetString("GUI_INGAMEMENU_RESTART_CONFIRM"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), whiteStyle);
       break;
       
       case 1:
@@ -2992,19 +2992,19 @@ public class InGameGUIScript : PageInterface
       if (m_CurrentMissionLastMedal < MissionScript.Medal.Bronze)
       {
         Rect mainLabelForfeit = new Rect(m_ScreenXMax / 2 - 142, 488, 285, 95);
-        DrawBox(mainLabelForfeit, LocalizationManager.instance.GetString("GUI_INGAMEMENU_FORFEIT_CONFIRM"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), widenStyle);
+        DrawBox(mainLabelForfeit, LocalizationManager.instance.GetString("GUI_INGAMEMENU_FORFEIT_CONFIRM"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), whiteStyle);
       }
       else
       {
         Rect mainLabelForfeit = new Rect(m_ScreenXMax / 2 - 142, 488, 285, 95);
-        DrawBox(mainLabelForfeit, LocalizationManager.instance.GetString("GUI_INGAMEMENU_FORFEIT_CONFIRM_MEDAL"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), widenStyle);
+        DrawBox(mainLabelForfeit, LocalizationManager.instance.GetString("GUI_INGAMEMENU_FORFEIT_CONFIRM_MEDAL"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), whiteStyle);
       }
       break;
 
       case 2:
 
       Rect mainLabelQuit = new Rect(m_ScreenXMax / 2 - 142, 488, 285, 95);
-      DrawBox(mainLabelQuit, LocalizationManager.instance.GetString("GUI_INGAMEMENU_EXIT_CONFIRM"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), widenStyle);
+      DrawBox(mainLabelQuit, LocalizationManager.instance.GetString("GUI_INGAMEMENU_EXIT_CONFIRM"), m_Confirm.Timer(0.0f), m_Confirm.Unpoping(), whiteStyle);
       break;
     }
     
